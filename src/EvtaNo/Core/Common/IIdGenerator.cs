@@ -1,0 +1,30 @@
+namespace EvtaNo.Core.Common
+{
+    /// <summary>
+    /// id生成器，有工厂类型的id可以通过工厂类获取时间，主机号等重要信息，而无工厂类的id无法解析出这些重要信息
+    /// </summary>
+    public interface IIdGenerator<T>
+    {
+        /// <summary>
+        /// 获取新的id
+        /// </summary>
+        /// <returns></returns>
+        long NewId();
+
+        /// <summary>
+        /// 通过时间获取新的Id
+        /// </summary>
+        long NewId(DateTime time);
+
+        /// <summary>
+        /// 获取某个时间下的最小id，例如age为0和用户注册时间-1，那么返回的id只能sequence部分最小值
+        /// </summary>
+        long GetId(DateTime time);
+
+        /// <summary>
+        /// 解析id中包含的信息,只有实现类型的构造函数含日期，主机号等参数时方法才有效，实现类的builtOut参数必须为1
+        /// </summary>
+        /// <exception cref="System.InvalidOperationException">当builtIn之外的参数小于1时抛出</exception>
+        (DateTime time, int sequence, int builtOut) TryParse(long id);
+    }
+}

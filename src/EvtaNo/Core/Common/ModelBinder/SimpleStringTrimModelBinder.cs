@@ -1,0 +1,42 @@
+using Microsoft.AspNetCore.Mvc.ModelBinding;
+using Microsoft.AspNetCore.Mvc.ModelBinding.Binders;
+using Microsoft.Extensions.Logging;
+
+namespace EvtaNo.Core.Common.ModelBinder;
+
+/// <summary>
+///     使用ValueProvider做字符串去除空格处理
+/// </summary>
+public class SimpleStringTrimModelBinder : IModelBinder
+{
+    private readonly Type _type;
+
+    public SimpleStringTrimModelBinder(Type type)
+    {
+        _type = type;
+    }
+
+
+    public Task BindModelAsync(ModelBindingContext? bindingContext)
+    {
+        if (bindingContext == null)
+        {
+            throw new ArgumentNullException(nameof(bindingContext));
+        }
+
+        IValueProvider vp = bindingContext.ValueProvider;
+        string? model = bindingContext.ModelName;
+        ValueProviderResult valueProResult = vp.GetValue(model);
+        if (valueProResult == ValueProviderResult.None)
+        {
+            return Task.CompletedTask;
+        }
+
+        string? val = valueProResult.FirstValue!.Trim();
+        bindingContext.ModelState.SetModelValue(model, new ValueProviderResult(val));
+        var simpleTypeModelBinder = new SimpleTypeModelBinder(_type,
+            (ILoggerFactory)bindingContext.HttpContext.RequestServices.GetService(typeof(ILoggerFactory)));
+        simpleTypeModelBinder.BindModelAsync(bindingContext);
+        return Task.CompletedTask;
+    }
+}

@@ -1,0 +1,47 @@
+using Microsoft.AspNetCore.Mvc.Formatters;
+using Microsoft.AspNetCore.Mvc.Infrastructure;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace EvtaNo.Core.Common.ModelBinder;
+
+/// <summary>
+///     字符串去除空格
+/// </summary>
+public class StringTrimModelBinderProvider : IModelBinderProvider
+{
+    private readonly IList<IInputFormatter> _formatters;
+
+    public StringTrimModelBinderProvider(IList<IInputFormatter> formatters)
+    {
+        _formatters = formatters;
+    }
+
+    public IModelBinder? GetBinder(ModelBinderProviderContext context)
+    {
+        if (context == null)
+        {
+            throw new ArgumentNullException(nameof(context));
+        }
+
+        if (!context.Metadata.IsComplexType && context.Metadata.ModelType == typeof(string))
+        {
+            // 字符串类型
+            return new SimpleStringTrimModelBinder(context.Metadata.ModelType);
+        }
+
+        if (context.BindingInfo.BindingSource is { } && context.BindingInfo.BindingSource.CanAcceptDataFrom(BindingSource.Body))
+        {
+            // 请求包体
+            return new BodyStringTrimModelBinder(_formatters, context.Services.GetRequiredService<IHttpRequestStreamReaderFactory>());
+        }
+
+        if (context.Metadata.IsComplexType && !context.Metadata.IsCollectionType)
+        {
+            // 复杂类型
+            return new ComplexTypeModelBinder(_formatters, context.Services.GetRequiredService<IHttpRequestStreamReaderFactory>());
+        }
+
+        return null;
+    }
+}

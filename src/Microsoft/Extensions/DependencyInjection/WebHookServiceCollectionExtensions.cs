@@ -1,0 +1,16 @@
+using EvtaNo.Core.Common.WebHook;
+
+namespace Microsoft.Extensions.DependencyInjection
+{
+    /// <summary>
+    /// DependencyInjection ServiceCollectionExtensions
+    /// </summary>
+    public static class WebHookServiceCollectionExtensions
+    {
+        public static IServiceCollection AddWorkWeixinWebHook(this IServiceCollection services)
+        {
+            services.AddSingleton<IWorkWeixinWebHookService, WorkWeixinWebHookService>();
+            return services;
+        }
+    }
+}

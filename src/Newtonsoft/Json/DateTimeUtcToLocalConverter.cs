@@ -1,0 +1,38 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+
+namespace Newtonsoft.Json;
+
+/// <summary>
+/// utc日期时间转换为local时区的日期时间
+/// </summary>
+public class DateTimeUtcToLocalConverter : JsonConverter<DateTime>
+{
+    /// <summary>
+    /// Reading does no conversion; only output is shifted from UTC to the local zone.
+    /// </summary>
+    public override DateTime ReadJson(JsonReader reader, Type objectType, DateTime existingValue, bool hasExistingValue, JsonSerializer serializer)
+    {
+        var token = JToken.ReadFrom(reader);
+        var utcTime = token.Value<DateTime>();
+        return utcTime;
+    }
+
+    public override void WriteJson(JsonWriter writer, DateTime utcTime, JsonSerializer serializer)
+    {
+        var localTimeZones = TimeZoneInfo.Local;
+
+        // A default DateTime (0001-01-01) is written as JSON null instead of being converted.
+        if (utcTime != default)
+        {
+            // The input is treated as UTC whatever its Kind; ConvertTimeFromUtc throws if Kind is
+            // Local.
+            serializer.Serialize(writer, TimeZoneInfo.ConvertTimeFromUtc(utcTime, localTimeZones));
+        }
+        else
+        {
+            serializer.Serialize(writer, null);
+        }
+    }
+}
