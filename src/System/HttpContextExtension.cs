@@ -1,5 +1,7 @@
 using Microsoft.AspNetCore.Http;
 using EvtaNo.Core.Common;
+using EvtaNo.Core.Common.Security;
+using System.Net.Mime;
 
 namespace System
 {
@@ -31,6 +33,26 @@ namespace System
             // IPv6 and IPv4 addresses are both passed on as strings; null is returned without a
             // lookup when there is no address.
             return ip == null ? null : IPUtils.IPConvertAddr(ip);
+        }
+
+        /// <summary>
+        /// 内部接口签名验证：Api-Sign、Api-TimeStamp通过时执行func，否则返回401
+        /// </summary>
+        /// <param name="this"></param>
+        /// <param name="func"></param>
+        /// <returns></returns>
+        public static async Task CheckInnerSignAsync(this HttpContext @this, Func<Task> func)
+        {
+            var headers = @this.Request.Headers;
+            if (headers.ContainsKey("Api-Sign") && headers.ContainsKey("Api-TimeStamp") &&
+                InnerInterfaceSign.CheckSign(headers["Api-Sign"], headers["Api-TimeStamp"].ObjToInt64()))
+            {
+                await func();
+                return;
+            }
+            @this.Response.StatusCode = 401;
+            @this.Response.ContentType = MediaTypeNames.Application.Json + ";charset=utf-8";
+            await @this.Response.WriteAsync(new MessageModel<string>() { status = MessageModelStatusCode.Code401, success = false, msg = "非法访问" }.ToJsonString()!);
         }
     }
 }

@@ -94,10 +94,15 @@ namespace EvtaNo.Core.Common
         /// <returns></returns>
         public static IEnumerable<T> DataReaderMapTo<T>(this IDataReader reader)
         {
-            var config = new MapperConfiguration(cfg => cfg.CreateMap(typeof(IDataReader), typeof(IEnumerable<T>)));
-
-            var mapper = config.CreateMapper();
-            return mapper.Map<IDataReader, IEnumerable<T>>(reader);
+            // Each row goes to AutoMapper as a dictionary of column name to value (DBNull as null).
+            var mapper = new MapperConfiguration(cfg => { }).CreateMapper();
+            var list = new List<T>();
+            while (reader.Read())
+            {
+                var row = Enumerable.Range(0, reader.FieldCount).ToDictionary(reader.GetName, i => reader.IsDBNull(i) ? null : reader.GetValue(i));
+                list.Add(mapper.Map<T>(row));
+            }
+            return list;
         }
 
         /// <summary>

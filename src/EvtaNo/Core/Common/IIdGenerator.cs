@@ -22,9 +22,8 @@ namespace EvtaNo.Core.Common
         long GetId(DateTime time);
 
         /// <summary>
-        /// 解析id中包含的信息,只有实现类型的构造函数含日期，主机号等参数时方法才有效，实现类的builtOut参数必须为1
+        /// 解析id中包含的信息：时间、机器号(clockid)和序列
         /// </summary>
-        /// <exception cref="System.InvalidOperationException">当builtIn之外的参数小于1时抛出</exception>
-        (DateTime time, int sequence, int builtOut) TryParse(long id);
+        (DateTime time, int clockid, int sequence) TryParse(long id);
     }
 }

@@ -70,8 +70,8 @@ namespace EvtaNo.Core.Common
         /// <param name="newValue"></param>
         public LogContentBuilder Append(string fieldName, decimal? oldValue, decimal? newValue)
         {
-            // Unlike the non-nullable decimal overload, this passes "0" as ToLog's last argument.
-            var log = StringExtension.ToLog(fieldName, oldValue, newValue, false, "0");
+            // A null value counts as 0, as in the nullable ToLog overloads.
+            var log = StringExtension.ToLog(fieldName, oldValue, newValue, false);
 
             if (log.IsNotNullAndWhiteSpace())
             {
@@ -128,8 +128,8 @@ namespace EvtaNo.Core.Common
         /// <returns></returns>
         public LogContentBuilder Append(string fieldName, long? oldValue, long? newValue)
         {
-            // The long? and int? overloads also pass "0"; the DateTime? overload does not.
-            var log = StringExtension.ToLog(fieldName, oldValue, newValue, false, "0");
+            // The long? and int? overloads also count null as 0; the DateTime? overload logs it as empty.
+            var log = StringExtension.ToLog(fieldName, oldValue, newValue, false);
 
             if (log.IsNotNullAndWhiteSpace())
             {
@@ -148,7 +148,7 @@ namespace EvtaNo.Core.Common
         /// <returns></returns>
         public LogContentBuilder Append(string fieldName, int? oldValue, int? newValue)
         {
-            var log = StringExtension.ToLog(fieldName, oldValue, newValue, false, "0");
+            var log = StringExtension.ToLog(fieldName, oldValue, newValue, false);
 
             if (log.IsNotNullAndWhiteSpace())
             {
@@ -187,8 +187,7 @@ namespace EvtaNo.Core.Common
         /// <returns></returns>
         public LogContentBuilder Append(string fieldName, DateTime? oldValue, DateTime? newValue)
         {
-            // Nullable dates go to ToLog without the extra "0" argument that the nullable number
-            // overloads pass.
+            // A null date is logged as empty, not as 0 like the nullable number overloads.
             var log = StringExtension.ToLog(fieldName, oldValue, newValue, false);
 
             if (log.IsNotNullAndWhiteSpace())

@@ -23,7 +23,7 @@ public static class BaseDataManagerServiceCollectionExtensions
         // registered.
         var baseDataTypes = typeof(IBaseDataProvider).GetAllSubclasses();
 
-        baseDataTypes.Each(type =>
+        System.IEnumerableExtension.Each(baseDataTypes, type =>
         {
             var customAttribute = type.GetCustomAttributes(true)
                                       .FirstOrDefault(x => x.GetType() == typeof(BaseDataAttribute));

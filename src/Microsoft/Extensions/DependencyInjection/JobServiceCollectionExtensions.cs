@@ -23,7 +23,7 @@ public static class JobServiceCollectionExtensions
         // used to run a job.
         var jobTypes = typeof(IJob).GetAllSubclasses();
 
-        jobTypes.Each(type =>
+        System.IEnumerableExtension.Each(jobTypes, type =>
         {
             var customAttribute = type.GetCustomAttributes(true)
                                       .FirstOrDefault(x => x.GetType() == typeof(JobAttribute));

@@ -37,6 +37,10 @@ public static class RedisServiceCollectionExtensions
         AbstractRedisClient<RedisBaseDataClient>.Initialization(client);
         ApplicationExit.Register(() => AbstractRedisClient<RedisBaseDataClient>.Dispose());
 
+        // CSRedisCore's static RedisHelper (captcha, signature keys, locks, serials) uses the same connection.
+        RedisHelper.Initialization(new CSRedis.CSRedisClient(connectionString));
+        ApplicationExit.Register(() => RedisHelper.Instance.Dispose());
+
         //如果提供了Redis公共库前缀，则开启扩展库能力
         var redisPrefix = Appsettings.App("Redis", "Prefix");
         // The prefixed shared-library client is enabled only when Redis:Prefix is set.

@@ -9,6 +9,7 @@ namespace Microsoft.Extensions.DependencyInjection
     {
         public static IServiceCollection AddWorkWeixinWebHook(this IServiceCollection services)
         {
+            services.AddHttpClient();
             services.AddSingleton<IWorkWeixinWebHookService, WorkWeixinWebHookService>();
             return services;
         }

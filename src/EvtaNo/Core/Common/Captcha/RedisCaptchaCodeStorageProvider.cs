@@ -1,4 +1,4 @@
-using EvtaNo.Core.Common.Extensions;
+using EvtaNo.Core.Common.Extension;
 
 namespace EvtaNo.Core.Common.Captcha
 {

@@ -1,5 +1,5 @@
 using Microsoft.AspNetCore.Http;
-using EvtaNo.Core.Common.Extensions;
+using EvtaNo.Core.Common.Extension;
 
 namespace EvtaNo.Core.Common.Captcha
 {

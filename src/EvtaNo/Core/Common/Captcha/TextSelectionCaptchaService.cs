@@ -1,4 +1,4 @@
-using EvtaNo.Core.Common.Extensions;
+using EvtaNo.Core.Common.Extension;
 using EvtaNo.Core.Common.Helper;
 
 namespace EvtaNo.Core.Common.Captcha
@@ -50,13 +50,13 @@ namespace EvtaNo.Core.Common.Captcha
         /// </summary>
         public string ValidateCode(string key, List<TextSelectionCaptchaModel> textSelectionCaptchaList)
         {
-            if (key.IsNullOrWhiteSpace() || !textSelectionCaptchaList.HasData())
+            if (key.IsNullOrWhiteSpace() || !textSelectionCaptchaList.IsNotEmpty())
                 return string.Empty;
 
             List<TextSelectionCaptchaModel> textSelectionCaptchaListTemp = _captchaCodeStorageProvider.
                 GetCode<List<TextSelectionCaptchaModel>>(key);
 
-            if (!textSelectionCaptchaListTemp.HasData())
+            if (!textSelectionCaptchaListTemp.IsNotEmpty())
                 return string.Empty;
 
             //验证码只能使用一次

@@ -17,11 +17,6 @@ namespace EvtaNo.Core.Common.Filters;
 public class DisallowDuplicateSubmitAttribute : ActionFilterAttribute
 {
     /// <summary>
-    /// 延时请求的缓存键（用于防重复提交的缓存标识）
-    /// </summary>
-    private string _cacheToken;
-
-    /// <summary>
     /// 请求延时时间（单位：秒）
     /// 
     /// - 默认值：10秒
@@ -49,10 +44,10 @@ public class DisallowDuplicateSubmitAttribute : ActionFilterAttribute
     /// - 这样可以精确识别相同的请求
     /// - 不同 IP 或不同路径的请求不会被误判为重复
     /// </summary>
-    public override async void OnActionExecuting(ActionExecutingContext context)
+    public override async Task OnActionExecutionAsync(ActionExecutingContext context, ActionExecutionDelegate next)
     {
-        // OnActionExecuting is async void, so MVC does not wait for the awaits below; the action
-        // can start before Result is set, which makes a rejection here racy.
+        // The check finishes before the action runs; a rejection leaves Result set and the action
+        // is not run.
         try
         {
             // 步骤1：验证请求方式
@@ -94,16 +89,18 @@ public class DisallowDuplicateSubmitAttribute : ActionFilterAttribute
             logger.LogError(ex, "防重复提交异常：{ErrorMessage}", ex.Message);
         }
 
-        // 执行基类的 OnActionExecuting 方法
-        base.OnActionExecuting(context);
+        if (context.Result != null) return;
+
+        // 执行操作，结束后释放缓存键
+        await OnActionExecutedAsync(await next());
     }
 
     /// <summary>
     /// 操作执行后的处理
     /// 
     /// 主要流程：
-    /// 1. 检查是否记录了 _cacheToken（防重复提交的缓存键）
-    /// 2. 如果 _cacheToken 不为空，说明这是一个已记录的请求
+    /// 1. 检查本请求是否记录了缓存键（防重复提交的缓存键）
+    /// 2. 如果缓存键不为空，说明这是一个已记录的请求
     /// 3. 在操作执行后删除 Redis 中对应的缓存，以释放该请求标识
     /// 4. 这样，如果用户稍后再次提交相同的请求（例如在刷新页面），会被视为新请求而被允许提交
     /// 
@@ -113,27 +110,27 @@ public class DisallowDuplicateSubmitAttribute : ActionFilterAttribute
     /// - 缓存过期：作为备选方案，Redis 键也会在 DelayRequest 秒后自动过期
     /// 
     /// 重要说明：
-    /// - _cacheToken 由 CheckDuplicateSubmissionAsync 方法设置
-    /// - 如果请求检测为重复提交，函数会提前返回，不会执行到 OnActionExecuted
+    /// - 缓存键由 CheckDuplicateSubmissionAsync 方法存入 HttpContext.Items
+    /// - 如果请求检测为重复提交，函数会提前返回，不会执行到 OnActionExecutedAsync
     /// - 这意味着被拒绝的重复请求不会清理其 Redis 键
     /// - 因此需要等待自动过期或手动清理
     /// </summary>
     /// <param name="context">操作执行后的上下文</param>
-    public override async void OnActionExecuted(ActionExecutedContext context)
+    private async Task OnActionExecutedAsync(ActionExecutedContext context)
     {
-        // _cacheToken lives on the attribute instance, which MVC may share across concurrent
-        // requests, so it can hold another request's key.
+        // The key is kept per request in HttpContext.Items, since MVC shares this attribute
+        // instance across concurrent requests.
         try
         {
-            // 检查是否记录了 _cacheToken
-            // 这个字段会在 CheckDuplicateSubmissionAsync 方法中设置
-            if (_cacheToken.IsNotNullAndWhiteSpace())
+            // 检查本请求是否记录了缓存键
+            var cacheToken = context.HttpContext.Items[this] as string;
+            if (cacheToken.IsNotNullAndWhiteSpace())
             {
                 // 操作执行后，删除 Redis 中对应的缓存
                 // 这样做的目的是：
                 // 1. 释放缓存命名空间，允许用户重新提交相同的请求
                 // 2. 即使缓存键未自动过期，也能主动清理
-                await AbstractRedisClient<RedisExtClient>.DelAsync(_cacheToken);
+                await AbstractRedisClient<RedisExtClient>.DelAsync(cacheToken);
             }
         }
         catch (Exception ex)
@@ -294,35 +291,36 @@ public class DisallowDuplicateSubmitAttribute : ActionFilterAttribute
         // 生成缓存键的名字
         // 格式：IP@主机路径@请求数据
         // 例如：203.0.113.10@localhost:5000/api/users@{"id":1}
-        _cacheToken = $"{ip}@{request.Host}{request.Path}@{requestData}";
+        string cacheToken = $"{ip}@{request.Host}{request.Path}@{requestData}";
         // 对缓存键进行 MD5 哈希
         // 原因：
         // 1. 可能很长的字符串变为固定长度（32 个字符）
         // 2. 避免某些特殊字符导致的缓存键问题
         // 3. 提高缓存查询性能
         // 4. 减少内存占用
-        _cacheToken = MD5Helper.MD5String(_cacheToken);
+        cacheToken = MD5Helper.MD5String(cacheToken);
 
         // 使用原子 SetNx（Set if Not eXists）操作
         // SetNx 返回 true：键不存在，设置成功，允许请求继续
         // SetNx 返回 false：键已存在，设置失败，是重复请求，拒绝
         // 内部实现：
-        // 1. 检查 Redis 中是否存在 _cacheToken
+        // 1. 检查 Redis 中是否存在该缓存键
         // 2. 如果不存在，设置它的值为空字符串，并设置超时时间为 DelayRequest 秒
         // 3. 返回 true
         // 如果已存在，直接返回 false，不执行设置操作
-        bool isNewRequest = await AbstractRedisClient<RedisExtClient>.SetNxAsync(_cacheToken, string.Empty, DelayRequest);
+        bool isNewRequest = await AbstractRedisClient<RedisExtClient>.SetNxAsync(cacheToken, string.Empty, DelayRequest);
 
         // 如果已经设置了缓存键（SetNx 返回 false），说明相同的请求在延时时间内已经提交过了
         if (!isNewRequest)
         {
-            // The first request keeps the key until OnActionExecuted deletes it or DelayRequest
+            // The first request keeps the key until OnActionExecutedAsync deletes it or DelayRequest
             // seconds pass.
             context.Result = CreateErrorResponse(ErrorMessage);
             return false;
         }
 
         // 首次提交，已设置缓存键，允许请求继续
+        context.HttpContext.Items[this] = cacheToken;
         return true;
     }
 }

@@ -71,7 +71,9 @@ public class WorkWeixinWebHookService : IWorkWeixinWebHookService
 
         using var content =new StringContent(data.ToJsonString(), Encoding.UTF8, "application/json");
 
-        using var request = new HttpRequestMessage(HttpMethod.Post, "https://qyapi.weixin.qq.com/cgi-bin/webhook/send?key=" + key);
+        // WorkWeixin:WebHookUrl points the robot at another address, e.g. a test server.
+        var url = Appsettings.App("WorkWeixin", "WebHookUrl") ?? "https://qyapi.weixin.qq.com/cgi-bin/webhook/send";
+        using var request = new HttpRequestMessage(HttpMethod.Post, url + "?key=" + key);
 
         request.Content = content;
 

@@ -1,0 +1,7 @@
+namespace EvtaNo.Core.Common
+{
+    public interface IDbClientCopyNewService
+    {
+        bool Enabled { get; set; }
+    }
+}
