@@ -20,12 +20,10 @@ public static class TestRedis
 
     private static Process Start()
     {
-        var process = Process.Start(new ProcessStartInfo("redis-server", $"--port {Port} --bind 127.0.0.1 --save \"\" --appendonly no")
-        {
-            RedirectStandardOutput = true,
-            UseShellExecute = false
-        })!;
-        AppDomain.CurrentDomain.ProcessExit += (_, _) => { try { process.Kill(); } catch { } };
+        // The shell stops the server once this test process has gone, however it ends.
+        var watch = $"redis-server --port {Port} --bind 127.0.0.1 --save '' --appendonly no >/dev/null & r=$!; " +
+                    $"while kill -0 {Environment.ProcessId} 2>/dev/null; do sleep 1; done; kill $r";
+        var process = Process.Start(new ProcessStartInfo("bash", new[] { "-c", watch }) { UseShellExecute = false })!;
         for (int i = 0; i < 100; i++)
         {
             try
@@ -39,6 +37,7 @@ public static class TestRedis
             }
         }
         new ServiceCollection().AddRedis();
+        RedisBaseDataClient.Client.FlushAll();
         return process;
     }
 }

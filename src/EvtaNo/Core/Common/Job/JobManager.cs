@@ -35,7 +35,7 @@ namespace EvtaNo.Core.Common.Job
                 {
                     return new List<string> { $"Job不存在({jobName})，请检查" };
                 }
-                string bodyContent = GetBodyContent(context);
+                string bodyContent = await GetBodyContentAsync(context);
                 // Single-job path has no try/catch, so a job exception propagates to the caller
                 // instead of becoming a result string.
                 var job = _serviceProvider.GetService(_jobTypes[jobKey]) as IJob;
@@ -56,7 +56,7 @@ namespace EvtaNo.Core.Common.Job
                 }
                 // Body is re-read for each job; the rewind below makes every read start at the
                 // beginning.
-                string bodyContent = GetBodyContent(context);
+                string bodyContent = await GetBodyContentAsync(context);
                 string jobRes = "";
                 try
                 {
@@ -77,7 +77,7 @@ namespace EvtaNo.Core.Common.Job
             return res;
         }
 
-        private string GetBodyContent(HttpContext context)
+        private async Task<string> GetBodyContentAsync(HttpContext context)
         {
             // Buffering makes Body seekable; without it setting Position would throw on a
             // forward-only stream.
@@ -87,7 +87,7 @@ namespace EvtaNo.Core.Common.Job
             string content;
             using (var reader = new StreamReader(body, Encoding.UTF8, detectEncodingFromByteOrderMarks: false, bufferSize: 1024, leaveOpen: true))
             {
-                content = reader.ReadToEnd();
+                content = await reader.ReadToEndAsync();
             }
             // Rewound again so later readers in the pipeline see the whole body.
             context.Request.Body.Position = 0;
