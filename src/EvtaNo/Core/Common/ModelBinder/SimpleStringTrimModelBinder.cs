@@ -37,6 +37,8 @@ public class SimpleStringTrimModelBinder : IModelBinder
         var simpleTypeModelBinder = new SimpleTypeModelBinder(_type,
             (ILoggerFactory)bindingContext.HttpContext.RequestServices.GetService(typeof(ILoggerFactory)));
         simpleTypeModelBinder.BindModelAsync(bindingContext);
+        // SimpleTypeModelBinder reads the raw value again, so its result is trimmed here.
+        if (bindingContext.Result.Model is string bound) bindingContext.Result = ModelBindingResult.Success(bound.Trim());
         return Task.CompletedTask;
     }
 }
