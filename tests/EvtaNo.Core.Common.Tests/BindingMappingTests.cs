@@ -19,7 +19,7 @@ public class BodyModel
 public class BindingTestController : Controller
 {
     [HttpGet("/test/bind/string")]
-    public string Simple(string name) => "[" + name + "]";
+    public string Simple(string name, [FromServices] IServiceProvider services) => "[" + name + "]";
 
     [HttpPost("/test/bind/body")]
     public BodyModel Body([FromBody] BodyModel model) => model;

@@ -36,9 +36,10 @@ public class StringTrimModelBinderProvider : IModelBinderProvider
             return new BodyStringTrimModelBinder(_formatters, context.Services.GetRequiredService<IHttpRequestStreamReaderFactory>());
         }
 
-        if (context.Metadata.IsComplexType && !context.Metadata.IsCollectionType)
+        if (context.Metadata.IsComplexType && !context.Metadata.IsCollectionType &&
+            (context.BindingInfo.BindingSource == null || BindingSource.ModelBinding.CanAcceptDataFrom(context.BindingInfo.BindingSource)))
         {
-            // 复杂类型
+            // 复杂类型（来自请求的值；服务、文件、请求头等交给框架）
             return new ComplexTypeModelBinder(_formatters, context.Services.GetRequiredService<IHttpRequestStreamReaderFactory>());
         }
 
