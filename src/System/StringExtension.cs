@@ -782,19 +782,15 @@ public static class StringExtension
             {
                 // One match state is kept per keyword over a single pass of the text; true is
                 // returned at the first keyword found.
+                // On a mismatch, fall back along next until the character read matches or no
+                // prefix is left, so "aab" is found in "aaab".
+                while (result[j] > 0 && @this[i] != keywords[j][result[j]])
+                {
+                    result[j] = kmpNextArrs[j][result[j]];
+                }
                 if (@this[i] == keywords[j][result[j]])
                 {
                     result[j]++;
-                }
-                else
-                {
-                    // On a mismatch the character being read is not tried again at the shorter
-                    // prefix, so some matches can be missed (e.g. "aab" in "aaab").
-                    result[j] = kmpNextArrs[j][result[j]];
-                    if (result[j] == -1)
-                    {
-                        result[j]++;
-                    }
                 }
 
                 if (result[j] >= keywords[j].Length)
