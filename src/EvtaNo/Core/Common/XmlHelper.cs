@@ -54,7 +54,7 @@ public sealed class XmlHelper
     public static string Serialize(Type type, object obj)
     {
         XmlWriterSettings settings = new XmlWriterSettings();
-        settings.Encoding = Encoding.UTF8;
+        settings.Encoding = new UTF8Encoding(false);
         settings.Indent = false;
         settings.OmitXmlDeclaration = true;
         settings.WriteEndDocumentOnClose = false;
@@ -70,11 +70,12 @@ public sealed class XmlHelper
         ser.Serialize(writer, obj, emptyNamepsaces);
         // Flush pushes buffered output into the stream before ToArray reads it.
         writer.Flush();
-        // Drops self-closing elements marked nil="true" under the xsi or d2p1 prefix, with their
-        // leading whitespace, so null members vanish; then strips any XML declaration.
+        // Drops self-closing elements marked nil="true" under any prefix (the serializer names it
+        // p2 here), with their leading whitespace, so null members vanish; then strips any XML
+        // declaration.
         return Regex.Replace(Regex.Replace(
             Encoding.UTF8.GetString(stream.ToArray()),
-            "\\s*<\\w+ (xsi|d2p1):nil=\"true\"[^>]*/>",
+            "\\s*<\\w+ \\w+:nil=\"true\"[^>]*/>",
             string.Empty,
             RegexOptions.IgnoreCase), "<\\?xml[^>]*\\?>", string.Empty, RegexOptions.IgnoreCase);
     }
