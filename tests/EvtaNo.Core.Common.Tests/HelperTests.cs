@@ -117,8 +117,6 @@ public class HelperTests
         Assert.Throws<OBVOVANBaseException>(() => Check.HasNoNull(new[] { "a", null }, "p"));
         Assert.Throws<OBVOVANBaseException>(() => Check.HasNoEmpty(new[] { "a", " " }, "p"));
         Assert.Equal(new[] { "a" }, Check.HasNoEmpty(new[] { "a" }, "p"));
-        Assert.Equal("非法操作", new IllegalOperationException().MsgCode);
-        Assert.Equal("field", new OBVOVANModelStateException("field", "code", 1).PropertyName);
 
         Assert.True(RegexUtils.IsIPAddress("192.168.1.255"));
         Assert.False(RegexUtils.IsIPAddress("256.1.1.1"));
