@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Http;
 using EvtaNo.Core.Common;
+using EvtaNo.Core.Common.Attributes;
 using EvtaNo.Core.Common.Security;
 using System.Net.Mime;
 
@@ -52,7 +53,7 @@ namespace System
             }
             @this.Response.StatusCode = 401;
             @this.Response.ContentType = MediaTypeNames.Application.Json + ";charset=utf-8";
-            await @this.Response.WriteAsync(new MessageModel<string>() { status = MessageModelStatusCode.Code401, success = false, msg = "非法访问" }.ToJsonString()!);
+            await @this.Response.WriteAsync(InnerApiSignCheckAttribute._ResponseContent);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace EvtaNo.Core.Common.Attributes;
 /// </summary>
 public class InnerApiSignCheckAttribute : ActionFilterAttribute
 {
-    static readonly string _ResponseContent;
+    internal static readonly string _ResponseContent;
 
     static InnerApiSignCheckAttribute()
     {
