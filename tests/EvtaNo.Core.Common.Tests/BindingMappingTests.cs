@@ -14,12 +14,16 @@ public class BodyModel
     public string Name { get; set; }
     public string Code { get; set; }
     public int Count { get; set; }
+    public string Label => Name + Code;
 }
 
 public class BindingTestController : Controller
 {
     [HttpGet("/test/bind/string")]
     public string Simple(string name, [FromServices] IServiceProvider services) => "[" + name + "]";
+
+    [HttpPost("/test/bind/header")]
+    public string Header([FromHeader(Name = "X-Tag")] string tag, [FromBody] string text) => tag + "|" + text;
 
     [HttpPost("/test/bind/body")]
     public BodyModel Body([FromBody] BodyModel model) => model;
@@ -43,6 +47,9 @@ public class BindingMappingTests
 
         var body = await (await host.Client.PostAsJsonAsync("/test/bind/body", new BodyModel { Name = "  x ", Code = " y", Count = 3 })).Content.ReadFromJsonAsync<BodyModel>();
         Assert.Equal(("x", "y", 3), (body.Name, body.Code, body.Count));
+        var request = new HttpRequestMessage(HttpMethod.Post, "/test/bind/header") { Content = JsonContent.Create("t") };
+        request.Headers.Add("X-Tag", "h");
+        Assert.Equal("h|t", await (await host.Client.SendAsync(request)).Content.ReadAsStringAsync());
 
         var query = await host.Client.GetFromJsonAsync<KeyWordRequestModel>("/test/bind/query?keyWords=%20k%20&pageIndex=3&pageSize=20");
         Assert.Equal(("k", 3, 20), (query.KeyWords, query.PageIndex, query.PageSize));
@@ -59,6 +66,8 @@ public class BindingMappingTests
         Assert.False(message.success);
         Assert.False(string.IsNullOrEmpty(message.msg));
         Assert.Equal(message.msg, Assert.Single(message.errors["PageIndex"]));
+        var later = (await host.Client.GetStringAsync("/test/bind/query?keyWords=x&pageSize=-2")).ToJsonObject<MessageModel<string>>();
+        Assert.Equal(later.msg, Assert.Single(later.errors["PageSize"]));
 
         var valid = await host.Client.GetFromJsonAsync<KeyWordRequestModel>("/test/bind/query");
         Assert.Equal((1, 10), (valid.PageIndex, valid.PageSize));

@@ -110,5 +110,7 @@ public class CaptchaTests
         stored.Reverse();
         Assert.Equal("", captcha.ValidateCode(key, stored));
         Assert.Equal("", captcha.ValidateCode(key, new List<TextSelectionCaptchaModel>()));
+        using var scope = provider.CreateScope();
+        AssertImage(scope.ServiceProvider.GetRequiredService<IImageCaptchaService>().GenerateCode(4).Item2, 120, 40);
     }
 }

@@ -199,7 +199,7 @@ public class HelperTests
         Directory.Delete(Path.Combine(AppContext.BaseDirectory, folder), true);
 
         var result = new MemoryStream(new byte[] { 9 }).ExportFileStream("r.xls");
-        Assert.Equal(("r.xls", "application/oct-stream"), (result.FileDownloadName, result.ContentType));
+        Assert.Equal(("r.xls", "application/octet-stream"), (result.FileDownloadName, result.ContentType));
     }
 
     [Fact]

@@ -28,7 +28,7 @@ public class DateTimeUtcToLocalConverter : JsonConverter<DateTime>
         {
             // The input is treated as UTC whatever its Kind; ConvertTimeFromUtc throws if Kind is
             // Local.
-            serializer.Serialize(writer, TimeZoneInfo.ConvertTimeFromUtc(utcTime, localTimeZones));
+            writer.WriteValue(TimeZoneInfo.ConvertTimeFromUtc(utcTime, localTimeZones));
         }
         else
         {

@@ -25,6 +25,6 @@ public class StringToUpperConverter : JsonConverter<string>
     public override void WriteJson(JsonWriter writer, string value, JsonSerializer serializer)
     {
         // A null value throws here, since Trim is called without a null check.
-        serializer.Serialize(writer, value.Trim().ToUpper());
+        writer.WriteValue(value.Trim().ToUpper());
     }
 }

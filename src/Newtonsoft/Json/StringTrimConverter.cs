@@ -23,6 +23,6 @@ public class StringTrimConverter : JsonConverter<string>
     public override void WriteJson(JsonWriter writer, string value, JsonSerializer serializer)
     {
         // A null value throws here because Trim is called directly.
-        serializer.Serialize(writer, value.Trim());
+        writer.WriteValue(value.Trim());
     }
 }

@@ -11,7 +11,7 @@ namespace EvtaNo.Core.Common
     {
         public static FileStreamResult ExportFileStream(this Stream stream, string fileName)
         {
-            return new FileStreamResult(stream, new MediaTypeHeaderValue("application/oct-stream"))
+            return new FileStreamResult(stream, new MediaTypeHeaderValue("application/octet-stream"))
             {
                 FileDownloadName = fileName
             };

@@ -17,9 +17,8 @@ public static class CaptchaServiceCollectionExtensions
     {
         //图形验证码
         services.AddScoped<IImageCaptchaService, ImageCaptchaService>();
-        // The image generator is a singleton shared by all requests while captcha services are
-        // scoped per request.
-        services.AddSingleton<IImageGenerator, DefaultImageGenerator>();
+        // The image generator keeps the size its captcha service sets, so each request gets its own.
+        services.AddScoped<IImageGenerator, DefaultImageGenerator>();
 
         // Codes are kept in session, so session middleware must be configured.
         services.AddScoped<ICaptchaCodeStorageProvider, SessionCaptchaCodeStorageProvider>();
@@ -37,7 +36,7 @@ public static class CaptchaServiceCollectionExtensions
         services.AddScoped<ITextSelectionCaptchaService, TextSelectionCaptchaService>();
         services.AddScoped<ITicketService, TicketService>();
 
-        services.AddSingleton<IImageGenerator, DefaultImageGenerator>();
+        services.AddScoped<IImageGenerator, DefaultImageGenerator>();
 
         // Codes are stored in Redis, so AddRedis must have initialized the client.
         services.AddScoped<ICaptchaCodeStorageProvider, RedisCaptchaCodeStorageProvider>();

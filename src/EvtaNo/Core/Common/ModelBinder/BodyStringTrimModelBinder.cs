@@ -28,7 +28,7 @@ public class BodyStringTrimModelBinder : IModelBinder
         if (!bindingContext.Result.IsModelSet) return;
 
         var vModel = bindingContext.Result.Model;
-        foreach (var p in vModel!.GetType().GetProperties().Where(c => c.PropertyType == typeof(string)))
+        foreach (var p in vModel!.GetType().GetProperties().Where(c => c.PropertyType == typeof(string) && c.CanWrite))
         {
             var v = p.GetValue(vModel)?.ToString()?.Trim();
             p.SetValue(vModel, v);

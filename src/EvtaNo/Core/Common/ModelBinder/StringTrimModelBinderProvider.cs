@@ -24,9 +24,10 @@ public class StringTrimModelBinderProvider : IModelBinderProvider
             throw new ArgumentNullException(nameof(context));
         }
 
-        if (!context.Metadata.IsComplexType && context.Metadata.ModelType == typeof(string))
+        if (!context.Metadata.IsComplexType && context.Metadata.ModelType == typeof(string) &&
+            (context.BindingInfo.BindingSource == null || BindingSource.ModelBinding.CanAcceptDataFrom(context.BindingInfo.BindingSource)))
         {
-            // 字符串类型
+            // 字符串类型（来自请求的值）
             return new SimpleStringTrimModelBinder(context.Metadata.ModelType);
         }
 
