@@ -53,6 +53,11 @@ public class BaseDataTests
         Assert.Equal("b", b.Get<JobModel>("j3:list:b").Name);
         Assert.Contains("\"a\"", await ManagerRedisClient.ExecuteAsync(c => c.GetAsync("j3:list:a")));
         Assert.False(a.Set(new List<BaseDataCacheModel<JobModel>>()));
+        a.Set("J3:City:BJ", "北京");
+        Assert.Equal("北京", b.Get("J3:City:BJ"));
+        await a.SetAsync("j3:stock:count", 42);
+        Assert.Equal(42, await b.GetAsync<int>("j3:stock:count"));
+        Assert.Equal(42, b.Get<int>("j3:stock:count"));
 
         Assert.Equal(string.Empty, b.Get("j3:missing"));
         Assert.Null(b.Get<List<int>>("j3:missing"));

@@ -50,13 +50,17 @@ public class ExcelImageTests
         second["second"].Rows.Add("x1");
         var sheets = new List<SheetModel> { main };
         sheets.AddRange(second.DicToTableParams(new Dictionary<string, string[]> { ["second"] = new[] { "X" } }));
+        var broken = new DataTable { Columns = { "Pic", "Level" } };
+        broken.Rows.Add(url.Replace("pic.png", "none.png"), "L1");
+        sheets.Add(new SheetModel { SheetName = "third", ImageCellName = "Pic", TableParamsList = new List<TableParams> { new("Pic"), new("Level") { CellDropDownData = new[] { "L1" } } }, Data = broken });
 
         using var excel = NPOIHelper.CreateExcel(sheets);
         var bytes = excel.ToArray();
 
         var workbook = new HSSFWorkbook(new MemoryStream(bytes));
-        Assert.Equal(new[] { "main", "Kind", "second" }, Enumerable.Range(0, workbook.NumberOfSheets).Select(workbook.GetSheetName));
-        Assert.True(workbook.IsSheetHidden(1));
+        Assert.Equal(new[] { "main", "Kind", "second", "third", "Level" }, Enumerable.Range(0, workbook.NumberOfSheets).Select(workbook.GetSheetName));
+        Assert.Equal(new[] { 1, 4 }, Enumerable.Range(0, workbook.NumberOfSheets).Where(workbook.IsSheetHidden));
+        Assert.Empty(workbook.GetSheet("third").GetAllPictureInfos());
         Assert.Equal("B", workbook.GetSheetAt(1).GetRow(2).GetCell(0).StringCellValue);
         var sheet = workbook.GetSheetAt(0);
         Assert.Single(sheet.GetDataValidations());
@@ -78,7 +82,7 @@ public class ExcelImageTests
         Assert.Equal("x1", NPOIHelper.ReadStreamToDataTable(new MemoryStream(bytes), sheetName: "second").Rows[0][0]);
 
         var cells = await NPOIHelper.GetExcelCells(bytes, (picture, ext) => Task.FromResult("cell" + ext));
-        Assert.Equal(new[] { 0, 1, 2 }, cells.Keys);
+        Assert.Equal(new[] { 0, 1, 2, 3, 4 }, cells.Keys);
         Assert.Equal(new[] { "Name", "Kind", "Pic", "n1", "A", "cell.png", "n2", "B", "cell.png", "合计" }, cells[0].Select(c => c.StringCellValue));
 
         using var written = NPOIHelper.WriteExcel(new MemoryStream(bytes), new List<WriteCellDataModel>

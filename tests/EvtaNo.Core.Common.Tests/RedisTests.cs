@@ -48,6 +48,10 @@ public class RedisTests
         RedisExtClient.Set("Ext:Key", "ext");
         var stored = await ManagerRedisClient.ExecuteAsync(client => client.GetAsync("testapp:ext:key"));
         Assert.Equal("ext", stored);
+        Assert.Contains("j1:str", AbstractRedisClient<RedisBaseDataClient>.Scan(0, count: 1000).items);
+        var ext = (await RedisExtClient.ScanAsync(0, count: 1000)).items;
+        Assert.Contains("testapp:ext:key", ext);
+        Assert.All(ext, key => Assert.StartsWith("testapp:", key));
 
         RedisHelper.Set("j1:helper", "h");
         Assert.Equal("h", RedisHelper.Get("j1:helper"));

@@ -407,7 +407,7 @@ namespace EvtaNo.Core.Common
         /// <param name="type"></param>
         /// <returns></returns>
         public static ScanResult<string> Scan(long cursor, string pattern = null, long count = 0, string type = null)
-                   => Invoke(() => _client.Scan(cursor, KeyPrefixFunc.Invoke(pattern), count, type));
+                   => Invoke(() => _client.Scan(cursor, KeyPrefixFunc.Invoke(pattern ?? "*"), count, type));
 
         /// <summary>
         /// 游标迭代，使用说明：https://github.com/2881099/FreeRedis/blob/master/README.md#scan
@@ -418,7 +418,7 @@ namespace EvtaNo.Core.Common
         /// <param name="type"></param>
         /// <returns></returns>
         public static Task<ScanResult<string>> ScanAsync(long cursor, string pattern = null, long count = 0, string type = null)
-            => Invoke(() => _client.ScanAsync(cursor, KeyPrefixFunc.Invoke(pattern), count, type));
+            => Invoke(() => _client.ScanAsync(cursor, KeyPrefixFunc.Invoke(pattern ?? "*"), count, type));
 
         #region SPop
         /// <summary>

@@ -69,13 +69,12 @@ namespace EvtaNo.Core.Common
             // Redis.
             using (var pipe = AbstractRedisClient<RedisBaseDataClient>.StartPipe())
             {
-                // The key is stored and published exactly as given. The list overload lower-cases
-                // it instead.
-                pipe.Set(key, value);                    // 写入真正的数据
+                // The key is lower-cased as the reads and the list overload form it.
+                pipe.Set(key.ToLower(), value);          // 写入真正的数据
 
                 pipe.IncrBy(_versionKey, 1);             // +1！这就是版本号机制
 
-                pipe.Publish(_topicName, key);           // 广播通知所有节点
+                pipe.Publish(_topicName, key.ToLower()); // 广播通知所有节点
 
                 pipe.EndPipe();
             }
@@ -91,11 +90,11 @@ namespace EvtaNo.Core.Common
         {
             using (var pipe = AbstractRedisClient<RedisBaseDataClient>.StartPipe())
             {
-                pipe.Set(key, value);                    // 写入真正的数据
+                pipe.Set(key.ToLower(), value);          // 写入真正的数据
 
                 pipe.IncrBy(_versionKey, 1);             // +1！这就是版本号机制
 
-                pipe.Publish(_topicName, key);           // 广播通知所有节点
+                pipe.Publish(_topicName, key.ToLower()); // 广播通知所有节点
 
                 pipe.EndPipe();
             }
@@ -207,7 +206,8 @@ namespace EvtaNo.Core.Common
         {
             // ========== 第一层：本地模块缓存 ==========
             var value = _baseDataCacheService.Get<T>(key);
-            if (value is not null)
+            // A missing value type reads as default(T), so the entry itself must be there too.
+            if (value is not null && _baseDataCacheService.Get(key) is not null)
                 return value;  // 命中本地缓存，直接返回
 
             _logger.LogInformation($"基础数据的本地缓存未找到值：{key}");
@@ -289,7 +289,8 @@ namespace EvtaNo.Core.Common
         {
             // ========== 第一层：本地模块缓存 ==========
             var value = _baseDataCacheService.Get<T>(key);
-            if (value is not null)
+            // A missing value type reads as default(T), so the entry itself must be there too.
+            if (value is not null && _baseDataCacheService.Get(key) is not null)
                 return value;  // 命中本地缓存，直接返回
 
             _logger.LogInformation($"基础数据的本地缓存未找到值：{key}");

@@ -461,8 +461,6 @@ namespace EvtaNo.Core.Common
 
             int count = 0;
             var index = 0;
-            // Drop-down source sheets are hidden by position, counting from 1.
-            int dicIndex = 1;
             foreach (var item in model.TableParamsList)
             {
                 //设置列宽
@@ -480,7 +478,8 @@ namespace EvtaNo.Core.Common
                 {
                     var cellValues = item.CellDropDownData;
                     var sheetName = item.TableHeadName;
-                    var dicRange = "dicRange" + index.ToString();
+                    // Workbook names must be unique, so the name carries this sheet's position too.
+                    var dicRange = "dicRange" + workbook.GetSheetIndex(sheet) + "_" + index.ToString();
                     // The drop-down values go on a separate sheet named after the column header,
                     // so header texts must be valid, unique sheet names.
                     var dataSheet = workbook.CreateSheet(sheetName);
@@ -503,8 +502,7 @@ namespace EvtaNo.Core.Common
 
                     global::NPOI.HSSF.UserModel.HSSFDataValidation dataValidate = new HSSFDataValidation(regions, constraint);
                     sheet.AddValidationData(dataValidate);
-                    workbook.SetSheetHidden(dicIndex, true);
-                    dicIndex++;
+                    workbook.SetSheetHidden(workbook.GetSheetIndex(dataSheet), true);
                 }
                 #endregion
 
@@ -679,7 +677,7 @@ namespace EvtaNo.Core.Common
                     cacheImage.Add(md5, imagePath.UrlToBitmap().ToArray());
                 }
 
-                if (cacheImage[md5] != null)
+                if (cacheImage[md5] is { Length: > 0 })
                 {
                     int iPictureIndex = workbook.AddPicture(cacheImage[md5], pictureType);
                     var patriarch = (HSSFPatriarch)sheet.CreateDrawingPatriarch();
