@@ -206,8 +206,8 @@ namespace EvtaNo.Core.Common
         {
             // ========== 第一层：本地模块缓存 ==========
             var value = _baseDataCacheService.Get<T>(key);
-            // A missing value type reads as default(T), so the entry itself must be there too.
-            if (value is not null && _baseDataCacheService.Get(key) is not null)
+            // A missing value type reads as default(T), so for value types the entry itself must be there too.
+            if (value is not null && (default(T) is null || _baseDataCacheService.Get(key) is not null))
                 return value;  // 命中本地缓存，直接返回
 
             _logger.LogInformation($"基础数据的本地缓存未找到值：{key}");
@@ -289,8 +289,8 @@ namespace EvtaNo.Core.Common
         {
             // ========== 第一层：本地模块缓存 ==========
             var value = _baseDataCacheService.Get<T>(key);
-            // A missing value type reads as default(T), so the entry itself must be there too.
-            if (value is not null && _baseDataCacheService.Get(key) is not null)
+            // A missing value type reads as default(T), so for value types the entry itself must be there too.
+            if (value is not null && (default(T) is null || _baseDataCacheService.Get(key) is not null))
                 return value;  // 命中本地缓存，直接返回
 
             _logger.LogInformation($"基础数据的本地缓存未找到值：{key}");

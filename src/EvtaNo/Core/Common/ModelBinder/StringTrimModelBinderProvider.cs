@@ -24,8 +24,10 @@ public class StringTrimModelBinderProvider : IModelBinderProvider
             throw new ArgumentNullException(nameof(context));
         }
 
-        if (!context.Metadata.IsComplexType && context.Metadata.ModelType == typeof(string) &&
-            (context.BindingInfo.BindingSource == null || BindingSource.ModelBinding.CanAcceptDataFrom(context.BindingInfo.BindingSource)))
+        // 来自请求的值（查询、表单、路由）；服务、文件、请求头、包体等交给框架或包体分支
+        var fromRequestValues = context.BindingInfo.BindingSource == null || BindingSource.ModelBinding.CanAcceptDataFrom(context.BindingInfo.BindingSource);
+
+        if (!context.Metadata.IsComplexType && context.Metadata.ModelType == typeof(string) && fromRequestValues)
         {
             // 字符串类型（来自请求的值）
             return new SimpleStringTrimModelBinder(context.Metadata.ModelType);
@@ -37,8 +39,7 @@ public class StringTrimModelBinderProvider : IModelBinderProvider
             return new BodyStringTrimModelBinder(_formatters, context.Services.GetRequiredService<IHttpRequestStreamReaderFactory>());
         }
 
-        if (context.Metadata.IsComplexType && !context.Metadata.IsCollectionType &&
-            (context.BindingInfo.BindingSource == null || BindingSource.ModelBinding.CanAcceptDataFrom(context.BindingInfo.BindingSource)))
+        if (context.Metadata.IsComplexType && !context.Metadata.IsCollectionType && fromRequestValues)
         {
             // 复杂类型（来自请求的值；服务、文件、请求头等交给框架）
             return new ComplexTypeModelBinder(_formatters, context.Services.GetRequiredService<IHttpRequestStreamReaderFactory>());
