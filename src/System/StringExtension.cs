@@ -112,8 +112,6 @@ public static class StringExtension
             return str;
         }
 
-        // Only the first entry is checked for empty; an empty entry later on always matches
-        // EndsWith and cuts nothing, which makes the loop restart forever.
         if (ends == null || ends.Length < 1 || string.IsNullOrEmpty(ends[0]))
         {
             return str;
@@ -121,7 +119,7 @@ public static class StringExtension
 
         for (var i = 0; i < ends.Length; i++)
         {
-            if (str.EndsWith(ends[i], StringComparison.OrdinalIgnoreCase))
+            if (!string.IsNullOrEmpty(ends[i]) && str.EndsWith(ends[i], StringComparison.OrdinalIgnoreCase))
             {
                 // Like TrimStart, a match restarts from the first ending; "1.500".TrimEnd("0")
                 // gives "1.5".
@@ -681,15 +679,15 @@ public static class StringExtension
         var length = @this.Length;
 
         // Pairs of characters are summed and turned into hex with the digits reversed; a last odd
-        // character is dropped, so "abc" and "ab" give the same result.
+        // character is turned into hex on its own.
         for (var i = 0; i < length; i += 2)
         {
             int c = @this[i];
             if (i + 1 < length)
             {
                 c += @this[i + 1];
-                sb.Append(Reverse(c.ToString("X2")));
             }
+            sb.Append(Reverse(c.ToString("X2")));
         }
         return sb.ToString();
     }
@@ -900,9 +898,8 @@ public static class StringExtension
         {
             return string.Empty;
         }
-        // paramName is put into the pattern without escaping, so regex characters in it change the
-        // match; the value is returned still URL-encoded.
-        var regex = new Regex(@"(?:^|\?|&)" + paramName + @"=(?<VAL>.+?)(?:&|$)", RegexOptions.IgnoreCase);
+        // The value is returned still URL-encoded.
+        var regex = new Regex(@"(?:^|\?|&)" + Regex.Escape(paramName) + @"=(?<VAL>.+?)(?:&|$)", RegexOptions.IgnoreCase);
         // A missing parameter gives an empty string, since an unmatched group converts to "".
         return regex.Match(@this).Groups["VAL"].ToString();
     }

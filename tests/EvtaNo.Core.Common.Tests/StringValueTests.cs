@@ -18,6 +18,7 @@ public class StringValueTests
         Assert.Equal("1.5", "1.500".TrimEnd("0"));
         Assert.Equal("a", "a.zip.ZIP".TrimEnd(".zip"));
         Assert.Equal("abc", "abc".TrimEnd(null, "c"));
+        Assert.Equal("2.5", "2.5000".TrimEnd("0", ""));
 
         var when = new DateTime(2024, 1, 2, 3, 4, 5);
         Assert.Equal("at 2024-01-02 03:04:05 / 2024", "at {0} / {1:yyyy}".FormatStr(when, when));
@@ -26,6 +27,7 @@ public class StringValueTests
         Assert.Equal("user", "User".ToCacheKey());
         Assert.Equal("v%201", "http://x/y?a=1&key=v%201&b=2".GetUrlParamsValue("KEY"));
         Assert.Equal("", "http://x/y?a=1".GetUrlParamsValue("key"));
+        Assert.Equal("1", "?axb=2&a.b=1".GetUrlParamsValue("a.b"));
         Assert.Equal(new[] { "A1", "A2", "A3" }, "A1, ,A2，A3".SplitHawbCode());
         Assert.Empty(" ".SplitHawbCode());
         Assert.Equal(Path.Combine("a", "b", "c"), "/a//b/c/".ToFilePath());
@@ -73,7 +75,7 @@ public class StringValueTests
         Assert.False("abc".SearchKeywords(null));
 
         Assert.Equal("", " ".Obfuscated());
-        Assert.Equal("abc".Obfuscated(), "ab".Obfuscated());
+        Assert.Equal("3C36", "abc".Obfuscated());
         Assert.Equal("3C", "ab".Obfuscated());
 
         Assert.Equal("中国人说话", "中國人說話".ToSimplified());

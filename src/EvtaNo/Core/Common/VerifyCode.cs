@@ -30,7 +30,7 @@ namespace EvtaNo.Core.Common
                         int y1 = tmpRand.Next(bmp.Height);
                         int y2 = tmpRand.Next(bmp.Height);
                         Color pixelColor = randomColor[tmpRand.Next(randomColor.Length)];
-                        g.DrawLine(new Pen(Color.Silver), x1, x2, y1, y2);
+                        g.DrawLine(new Pen(Color.Silver), x1, y1, x2, y2);
 
                     }
 

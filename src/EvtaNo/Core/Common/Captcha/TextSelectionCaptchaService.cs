@@ -33,7 +33,6 @@ namespace EvtaNo.Core.Common.Captcha
                 });
             }
 
-            // These sizes stay on the shared generator instance for later calls.
             _imageGenerator.Width = 340;
             _imageGenerator.Height = 240;
             //生成验证码字符串对应的Byte[]图片
