@@ -28,9 +28,8 @@ namespace System
         /// <returns></returns>
         public static string TrimEndZero(this decimal @this)
         {
-            // ToString uses the current culture, so a culture with a comma as decimal separator
-            // skips the "." check and keeps trailing zeros.
-            var s = @this.ToString();
+            // ToString uses the invariant culture, so the separator is always ".".
+            var s = @this.ToString(System.Globalization.CultureInfo.InvariantCulture);
             if (s.Contains("."))
             {
                 // The "." guard keeps integers like 100 from losing their zeros; 12.500 gives

@@ -182,9 +182,8 @@ public static class StringExtension
         }
         else
         {
-            // Null reaches this point and throws on Length; a 1-character string is returned
-            // unchanged.
-            if (@this.Length == 2)
+            // Null and a 1-character string are returned unchanged.
+            if (@this?.Length == 2)
             {
                 return @this.ToLower();
             }
@@ -278,11 +277,9 @@ public static class StringExtension
     {
         try
         {
-            using var ms = new System.IO.MemoryStream(Convert.FromBase64String(@this));
+            // The stream stays open under the Bitmap that was built from it, as GDI+ needs.
+            var ms = new System.IO.MemoryStream(Convert.FromBase64String(@this));
             var bmp = new Bitmap(ms);
-            // Closing the stream under a Bitmap that was built from it can make later use of the
-            // bitmap fail for some formats.
-            ms.Close();
             return bmp;
         }
         catch (Exception)
@@ -374,7 +371,10 @@ public static class StringExtension
         try
         {
             // Download and decode failures of any kind end in the null return below.
-            return new Bitmap(webclient.OpenRead(imgUrl));
+            using var stream = webclient.OpenRead(imgUrl);
+            var ms = new System.IO.MemoryStream();
+            stream.CopyTo(ms);
+            return new Bitmap(ms);
         }
         catch (Exception)
         {
@@ -757,6 +757,8 @@ public static class StringExtension
         }
         else
         {
+            // Empty keywords are skipped.
+            keywords = keywords.Where(k => !string.IsNullOrEmpty(k)).ToArray();
             if (keywords.Length == 0)
             {
                 return false;
@@ -768,7 +770,6 @@ public static class StringExtension
 
         for (var i = 0; i < keywordsLen; i++)
         {
-            // An empty keyword throws on the next[0] write of GetKmpNext.
             kmpNextArrs[i] = GetKmpNext(keywords[i]);
         }
 
@@ -913,7 +914,9 @@ public static class StringExtension
     /// <returns></returns>
     public static string ToFilePath(this string @this)
     {
-        return Path.Combine(SplitWithDirectorySeparatorChar(@this));
+        // A leading separator marks an absolute path, and its root is kept.
+        var path = string.Join(Path.DirectorySeparatorChar, SplitWithDirectorySeparatorChar(@this));
+        return @this.IndexOfAny(new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }) == 0 ? Path.DirectorySeparatorChar + path : path;
     }
 
     /// <summary>
@@ -923,8 +926,7 @@ public static class StringExtension
     /// <returns></returns>
     public static string[] SplitWithDirectorySeparatorChar(this string @this)
     {
-        // Empty segments are dropped, so leading, trailing and doubled separators vanish; an
-        // absolute path loses its root.
+        // Empty segments are dropped, so leading, trailing and doubled separators vanish.
         return @this.Split(new[] { Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
     }
 
@@ -938,7 +940,7 @@ public static class StringExtension
     {
         // Only separators native to the platform are trimmed from the end of the base; path is
         // split and rebuilt, so its own leading separator does not make Combine drop the base.
-        return $"{@this.TrimEnd(Path.DirectorySeparatorChar)}{Path.DirectorySeparatorChar}{ToFilePath(path)}";
+        return $"{@this.TrimEnd(Path.DirectorySeparatorChar)}{Path.DirectorySeparatorChar}{ToFilePath(path).TrimStart(Path.DirectorySeparatorChar)}";
     }
     #endregion
 

@@ -41,9 +41,13 @@ namespace System
             Type[] types;
             try
             {
-                // An assembly whose types cannot all be loaded throws here and then yields nothing
-                // at all, not even the types that did load.
+                // An assembly whose types cannot all be loaded still yields the types that did
+                // load.
                 types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
             }
             catch
             {
@@ -97,9 +101,9 @@ namespace System
                     _ => Activator.CreateInstance(@this, true)
                 };
             }
-            // With arguments, only public constructors are considered, unlike the no-argument
+            // With arguments, non-public constructors are considered too, like the no-argument
             // path.
-            return Activator.CreateInstance(@this, parameters);
+            return Activator.CreateInstance(@this, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, parameters, null);
         }
 
         /// <summary>
@@ -111,11 +115,10 @@ namespace System
         public static List<PropertyInfo> GetProperties(this Type @this, List<string> propertyNames)
         {
             if (propertyNames == null || propertyNames.Count < 1) { return new List<PropertyInfo>(); }
-            // The result follows the type's declared property order, not the order of
-            // propertyNames. Names that match no property are silently dropped, and matching
-            // ignores case.
-            var props = @this.GetProperties().ToList().Where(a => propertyNames.Contains(a.Name, StringComparer.OrdinalIgnoreCase)).Select(a => a).ToList();
-            return props;
+            // The result follows the order of propertyNames. Names that match no property are
+            // silently dropped, and matching ignores case.
+            var props = @this.GetProperties().ToList();
+            return propertyNames.Select(n => props.FirstOrDefault(a => string.Equals(a.Name, n, StringComparison.OrdinalIgnoreCase))).Where(a => a != null).Distinct().ToList();
         }
     }
 }

@@ -129,6 +129,7 @@ public class BindingMappingTests
         var prefixed = EntityMapping.Mapper<Prefixed, Target>("p_", new Target { Id = 4, Name = "n" });
         Assert.Equal((4, "n"), (prefixed.p_Id, prefixed.p_Name));
         Assert.Equal(4, EntityMapping.Mapper<Target, Prefixed>("p_", prefixed).Id);
+        Assert.Equal("a", EntityMapping.Mapper<Target, Source>("", source).Name);
     }
 
     [Fact]
@@ -150,6 +151,7 @@ public class BindingMappingTests
         Assert.Equal(new[] { ("a", 4, 40L, 2.0m), ("b", 2, 20L, 2m) }, sums.Select(a => (a.Group, a.Count, a.Total, a.Amount)));
         var names = new List<Source> { new() { Id = 1, Name = "a" }, new() { Id = 1, Name = "b" } };
         Assert.Throws<OBVOVANBaseException>(() => names.GroupByAndSum(new() { "Id" }, new() { "Name" }));
+        Assert.Equal(3m, new List<Target> { new() { Id = 1, Price = 1m }, new() { Id = 1, Price = 2m } }.GroupByAndSum(new() { "Id" }, new() { "Price" }).Single().Price);
 
         var table = new List<Target> { new() { Id = 1, Price = null }, new() { Id = 2, Price = 3m } }.ToDataTable();
         Assert.Equal(typeof(decimal), table.Columns["Price"].DataType);

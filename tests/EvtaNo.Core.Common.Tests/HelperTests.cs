@@ -20,6 +20,7 @@ public enum Color2
 public class PrivateMade
 {
     private PrivateMade() { }
+    private PrivateMade(string name) { Name = name; }
     public int ID { get; set; }
     public string Name { get; set; }
 }
@@ -165,7 +166,7 @@ public class HelperTests
 
         var options = "1,a|2,b|1,c|bad".ToOptionals();
         Assert.Equal(new[] { ("1", "a"), ("2", "b") }, options.Select(o => (o.Value, o.Text)));
-        Assert.Empty("1,a".ToOptionals());
+        Assert.Equal(new[] { ("1", "a") }, "1,a".ToOptionals().Select(o => (o.Value, o.Text)));
 
         var page = new List<int> { 1, 2 }.ToPageModel(2, 10, 21);
         Assert.Equal((3, 2, 2), (page.pageCount, page.page, page.data.Count));
@@ -212,7 +213,8 @@ public class HelperTests
         Assert.Equal(DateTime.MinValue, typeof(DateTime).CreateInstance());
         Assert.IsType<PrivateMade>(typeof(PrivateMade).CreateInstance());
         Assert.Equal("ab", ((List<string>)typeof(List<string>).CreateInstance(new object[] { new[] { "ab" } }))[0]);
-        Assert.Equal(new[] { "ID", "Name" }, typeof(PrivateMade).GetProperties(new List<string> { "name", "id", "none" }).Select(p => p.Name));
+        Assert.Equal("n", ((PrivateMade)typeof(PrivateMade).CreateInstance(new object[] { "n" })).Name);
+        Assert.Equal(new[] { "Name", "ID" }, typeof(PrivateMade).GetProperties(new List<string> { "name", "id", "none" }).Select(p => p.Name));
         Assert.Empty(typeof(PrivateMade).GetProperties((List<string>)null));
 
         Assert.Contains(typeof(HelperTests).Assembly, typeof(HelperTests).Assembly.GetAllLoadedAssembly());

@@ -53,6 +53,8 @@ public class JsonCryptoTests
         Assert.Equal(("AB", "cd"), (parsed["Upper"].Value<string>(), parsed["Trimmed"].Value<string>()));
         Assert.Equal(JTokenType.Null, JObject.Parse(JsonConvert.SerializeObject(new Converted { Upper = "", Trimmed = "" }))["Seconds"].Type);
         Assert.Equal($"{{\"Name\":\"a\",\"When\":{JsonConvert.SerializeObject(utc.ToLocalTime())}}}", JsonHelper.SerializeObject(new { Name = " a ", When = utc }, new StringTrimConverter(), new DateTimeUtcToLocalConverter()));
+        var local = new DateTime(2024, 1, 2, 3, 4, 5, DateTimeKind.Local);
+        Assert.Equal(JsonConvert.SerializeObject(local), JsonHelper.SerializeObject(local, new DateTimeUtcToLocalConverter()));
         Assert.Equal("[\"AB\"]", JsonHelper.SerializeObject(new[] { " ab " }, new StringToUpperConverter()));
 
         var back = JsonConvert.DeserializeObject<Converted>("{\"Utc\":\"2024-01-02T03:04:05\",\"Seconds\":5,\"Big\":\"42\",\"Upper\":\" ab \",\"Trimmed\":null}");

@@ -13,6 +13,7 @@ public class StringValueTests
         Assert.Equal("a.TXT", "a.TXT".EnsureEnd(".txt"));
         Assert.Equal(".txt", ((string)null).EnsureEnd(".txt"));
         Assert.Equal("ab", "abcdef".EnsureLength(2));
+        Assert.Null(((string)null).FirstCharToLowerCase());
         Assert.Equal("c", "ababc".TrimStart("ab"));
         Assert.Equal("c", "xyabxyc".TrimStart("ab", "xy"));
         Assert.Equal("1.5", "1.500".TrimEnd("0"));
@@ -30,7 +31,8 @@ public class StringValueTests
         Assert.Equal("1", "?axb=2&a.b=1".GetUrlParamsValue("a.b"));
         Assert.Equal(new[] { "A1", "A2", "A3" }, "A1, ,A2，A3".SplitHawbCode());
         Assert.Empty(" ".SplitHawbCode());
-        Assert.Equal(Path.Combine("a", "b", "c"), "/a//b/c/".ToFilePath());
+        Assert.Equal(Path.Combine("a", "b", "c"), "a//b/c/".ToFilePath());
+        Assert.Equal(Path.Combine("/a", "b", "c"), "/a//b/c/".ToFilePath());
         Assert.Equal(Path.Combine("/base", "x", "y"), "/base/".CombinePath("/x/y"));
 
         var cname = "Shop.Example.COM".ToCName();
@@ -73,6 +75,7 @@ public class StringValueTests
         Assert.False("hello".SearchKeywords(new[] { "hex" }));
         Assert.False("".SearchKeywords(new[] { "a" }));
         Assert.False("abc".SearchKeywords(null));
+        Assert.True("abc".SearchKeywords(new[] { "", "bc" }));
 
         Assert.Equal("", " ".Obfuscated());
         Assert.Equal("3C36", "abc".Obfuscated());

@@ -26,9 +26,8 @@ public class DateTimeUtcToLocalConverter : JsonConverter<DateTime>
         // A default DateTime (0001-01-01) is written as JSON null instead of being converted.
         if (utcTime != default)
         {
-            // The input is treated as UTC whatever its Kind; ConvertTimeFromUtc throws if Kind is
-            // Local.
-            writer.WriteValue(TimeZoneInfo.ConvertTimeFromUtc(utcTime, localTimeZones));
+            // A Local value is written as it is; any other Kind is treated as UTC.
+            writer.WriteValue(utcTime.Kind == DateTimeKind.Local ? utcTime : TimeZoneInfo.ConvertTimeFromUtc(utcTime, localTimeZones));
         }
         else
         {

@@ -24,7 +24,7 @@ namespace EvtaNo.Core.Common
 
                 foreach (PropertyInfo sPro in mType.GetProperties())
                 {
-                    string tname = (sPro.Name.IndexOf(prefix) != -1) ? sPro.Name.Replace(prefix, "") : prefix + sPro.Name;
+                    string tname = (prefix != "" && sPro.Name.IndexOf(prefix) != -1) ? sPro.Name.Replace(prefix, "") : prefix + sPro.Name;
 
                     foreach (PropertyInfo tPro in tType.GetProperties())
                     {

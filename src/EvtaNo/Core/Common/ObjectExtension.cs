@@ -123,6 +123,8 @@ namespace EvtaNo.Core.Common
                 return value2;
             }
 
+            objType = Nullable.GetUnderlyingType(objType) ?? objType;
+
             if (objType == typeof(int))
             {
                 return value1.ObjToInt() + value2.ObjToInt();
@@ -141,6 +143,11 @@ namespace EvtaNo.Core.Common
             if (objType == typeof(decimal))
             {
                 return value1.ObjToDecimal() + value2.ObjToDecimal();
+            }
+
+            if (objType == typeof(double))
+            {
+                return value1.ObjToDouble() + value2.ObjToDouble();
             }
 
             throw new OBVOVANBaseException($"类型[{objType.FullName}]不支持求和操作");

@@ -25,7 +25,7 @@ public static class OptionalModelExtension
     {
         List<OptionalModel> result = new List<OptionalModel>();
 
-        if (!@this.Contains("|") || !@this.Contains(","))
+        if (!@this.Contains(","))
             return result;
 
         foreach (var item in @this.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries))

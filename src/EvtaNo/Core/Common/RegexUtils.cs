@@ -31,7 +31,7 @@ namespace EvtaNo.Core.Common
 
 		public static bool ContainCN(string input)
 		{
-			return Regex.IsMatch(input, @"^[\u4e00-\u9fa5]");
+			return Regex.IsMatch(input, @"[\u4e00-\u9fa5]");
 		}
 
 		public static bool IsLetter(string input)

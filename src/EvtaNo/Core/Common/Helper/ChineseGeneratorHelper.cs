@@ -5,9 +5,9 @@ namespace EvtaNo.Core.Common.Helper
     public class ChineseGeneratorHelper
     {
         /// <summary>
-        /// One shared Random; System.Random is not thread-safe for concurrent calls.
+        /// One shared, thread-safe Random.
         /// </summary>
-        private static readonly Random _random = new Random();
+        private static readonly Random _random = Random.Shared;
 
         /// <summary>
         /// Range is inclusive on both ends: 0x5F20 - 0x4E00 + 1 = 4385 possible characters.

@@ -32,7 +32,7 @@ public static class AESHelper
         Array.Copy(Encoding.UTF8.GetBytes(key.PadRight(iv_16.Length)), iv_16, iv_16.Length);
 
         byte[] encrypted = null;
-        Rijndael rijndael = Rijndael.Create();
+        using Rijndael rijndael = Rijndael.Create();
         try
         {
             using (MemoryStream msEncrypt = new MemoryStream())
@@ -79,7 +79,7 @@ public static class AESHelper
         Array.Copy(Encoding.UTF8.GetBytes(key.PadRight(iv_16.Length)), iv_16, iv_16.Length);
 
         byte[] decrypted = null;
-        Rijndael rijndael = Rijndael.Create();
+        using Rijndael rijndael = Rijndael.Create();
         try
         {
             using (MemoryStream msDecrypt = new MemoryStream(data))
