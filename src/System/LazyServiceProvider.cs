@@ -86,8 +86,8 @@ namespace System
         {
             // GetOrAdd may run the factory on more than one thread at once for the same type; only
             // one result is stored, and the other resolved instances are dropped without being
-            // disposed.
-            return _cachedServices.GetOrAdd(serviceType, (a) => _serviceProvider.GetRequiredService(serviceType));
+            // disposed. A null cached by LazyGetService is resolved again, and throws if missing.
+            return _cachedServices.GetOrAdd(serviceType, (a) => _serviceProvider.GetRequiredService(serviceType)) ?? (_cachedServices[serviceType] = _serviceProvider.GetRequiredService(serviceType));
         }
 
         /// <summary>

@@ -39,6 +39,7 @@ public class IdGeneratorTests
             using var provider = new ServiceCollection().AddIdGeneratorSetup().BuildServiceProvider();
             var snowflake = provider.GetRequiredService<SnowflakeGenerator>();
             Assert.InRange(snowflake.TryParse(snowflake.NewId()).clockid, 0, 1023);
+            Assert.Equal(snowflake.TryParse(snowflake.NewId()).clockid, provider.GetRequiredService<IdGeneratorOptions>().WorkerId);
             Assert.Equal(0, provider.GetRequiredService<IIdGenerator<string>>().TryParse(1L << 4).clockid);
         }
         finally

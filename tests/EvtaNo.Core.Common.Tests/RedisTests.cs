@@ -57,6 +57,37 @@ public class RedisTests
         Assert.Equal("h", RedisHelper.Get("j1:helper"));
     }
 
+    private abstract class SilentRedis { }
+
+    [Fact]
+    public void AbstractRedisClient_SendsACommandOnceWhenItsReplyTimesOut()
+    {
+        var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int incrBy = 0;
+        _ = Task.Run(async () =>
+        {
+            while (true)
+            {
+                var socket = await listener.AcceptSocketAsync();
+                _ = Task.Run(async () =>
+                {
+                    var buffer = new byte[4096];
+                    for (int read; (read = await socket.ReceiveAsync(buffer)) > 0;)
+                    {
+                        if (Encoding.ASCII.GetString(buffer, 0, read).Contains("INCRBY")) Interlocked.Increment(ref incrBy);
+                        else await socket.SendAsync(Encoding.ASCII.GetBytes(":1\r\n"));
+                    }
+                });
+            }
+        });
+        AbstractRedisClient<SilentRedis>.Initialization($"127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port},receiveTimeout=500");
+        Assert.ThrowsAny<Exception>(() => AbstractRedisClient<SilentRedis>.IncrBy("n"));
+        Assert.Equal(1, incrBy);
+        AbstractRedisClient<SilentRedis>.Dispose();
+        listener.Stop();
+    }
+
     [Fact]
     public void AddRedis_RefusesPrefixInConnectionString()
     {
@@ -138,6 +169,9 @@ public class RedisTests
         Assert.Equal(101, await RedisIdGenerator.GetServerBillserialAsync(7, day, max));
         Assert.Equal(102, await RedisIdGenerator.GetServerBillserialAsync(7, day, max));
         Assert.Equal(1, seeded);
+        Func<Task<long>> slow = async () => { await Task.Delay(300); return 100L; };
+        var both = await Task.WhenAll(Task.Run(() => RedisIdGenerator.GetServerBillserialAsync(9, day, slow)), Task.Run(() => RedisIdGenerator.GetServerBillserialAsync(9, day, slow)));
+        Assert.Equal(new[] { 101L, 102L }, both.OrderBy(a => a));
     }
 
     [Fact]

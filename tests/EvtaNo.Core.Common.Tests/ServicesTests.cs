@@ -41,7 +41,7 @@ public class ServicesTests
         Assert.Same(lazy.LazyGetRequiredService<Counter>(), lazy.LazyGetService(typeof(Counter)));
         Assert.Null(lazy.LazyGetService<PlainController>());
         Assert.Null(lazy.LazyGetService(typeof(PlainController)));
-        Assert.Null(lazy.LazyGetRequiredService<PlainController>());
+        Assert.Throws<InvalidOperationException>(() => lazy.LazyGetRequiredService<PlainController>());
 
         var context = new DefaultHttpContext { RequestServices = scope.ServiceProvider };
         Assert.Null(ServiceLocator.GetService<Counter>());

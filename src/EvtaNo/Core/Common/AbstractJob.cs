@@ -22,11 +22,11 @@ namespace EvtaNo.Core.Common
 
             if (!string.IsNullOrWhiteSpace(param))
             {
-                // A JSON object with keys differing only in case makes Add throw. A blank param
-                // still calls the overload, with an empty dictionary.
+                // A JSON object with keys differing only in case makes Add throw. A blank param, or
+                // the JSON literal null, still calls the overload, with an empty dictionary.
                 var dic = JsonConvert.DeserializeObject<Dictionary<string, string>>(param);
 
-                foreach (var item in dic)
+                foreach (var item in dic ?? new Dictionary<string, string>())
                 {
                     dicParam.Add(item.Key, item.Value);
                 }

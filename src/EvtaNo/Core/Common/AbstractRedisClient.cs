@@ -55,9 +55,8 @@ namespace EvtaNo.Core.Common
         /// <param name="connectionString"></param>
         public static void Initialization(string connectionString)
         {
-            // This overload does not subscribe OnNotice and the other forwarders, so the static
-            // events fire only when a client is passed to the other overload.
-            _client = new RedisClient(connectionString).InitJsonConvert();
+            // The other overload subscribes OnNotice and the other forwarders.
+            Initialization(new RedisClient(connectionString).InitJsonConvert());
         }
         /// <summary>
         /// 初始化RedisClient
@@ -108,10 +107,11 @@ namespace EvtaNo.Core.Common
             }
             else
             {
-                // One initial attempt plus up to 3 retries on any exception, so a write may reach
-                // the server up to 4 times; the fourth failure is rethrown.
+                // One initial attempt plus up to 3 retries; the fourth failure is rethrown. A failed
+                // read comes after the command was sent, so it is not retried and the server never
+                // applies one command twice.
                 Policy
-                    .Handle<Exception>()
+                    .Handle<Exception>(ex => !(ex is System.Net.ProtocolViolationException && ex.Message.StartsWith("Socket.Read")))
                     .Retry(3, (ex, retryCount) =>
                     {
                         // Only errors whose message mentions Dns.GetHostEntry wait before
@@ -138,7 +138,7 @@ namespace EvtaNo.Core.Common
             else
             {
                 return Policy
-                    .Handle<Exception>()
+                    .Handle<Exception>(ex => !(ex is System.Net.ProtocolViolationException && ex.Message.StartsWith("Socket.Read")))
                     .Retry(3, (ex, retryCount) =>
                     {
                         if (ex.Message.Contains("Dns.GetHostEntry"))
@@ -212,7 +212,7 @@ namespace EvtaNo.Core.Common
         /// <param name="value"></param>
         /// <param name="expireSeconds">过期(秒单位)</param>
         public static Task SetAsync<T>(string key, T value, int expireSeconds = 0)
-            => Invoke(() => _client.SetAsync(KeyPrefixFunc.Invoke(key), value, expireSeconds));
+            => Invoke(() => _client.SetAsync(KeyPrefixFunc.Invoke(key), value, expireSeconds)) ?? Task.CompletedTask;
 
         /// <summary>
         /// 在 key 处设置带有 expire 和 pexpire 参数的字符串值， nx 是否存在， xx是否不存在 

@@ -17,6 +17,10 @@ namespace EvtaNo.Core.Common
         static List<EventHandler> _eventHandlerList = new List<EventHandler>();
         static List<Action> _actionList = new List<Action>();
         static int _exited;
+        /// <summary>
+        /// Kept so that the signal registrations are not finalized and removed.
+        /// </summary>
+        static readonly List<PosixSignalRegistration> _signalRegistrations = new List<PosixSignalRegistration>();
 
         /// <summary>
         /// Hooks every shutdown path it can; several may fire for one stop, so OnExit must tolerate
@@ -27,9 +31,9 @@ namespace EvtaNo.Core.Common
             AppDomain.CurrentDomain.ProcessExit += OnExit;
             Console.CancelKeyPress += OnExit;
             AssemblyLoadContext.Default.Unloading += (ctx) => OnExit(ctx, null);
-            PosixSignalRegistration.Create(PosixSignal.SIGINT, (ctx) => OnExit(ctx, null));
-            PosixSignalRegistration.Create(PosixSignal.SIGQUIT, (ctx) => OnExit(ctx, null));
-            PosixSignalRegistration.Create(PosixSignal.SIGTERM, (ctx) => OnExit(ctx, null));
+            _signalRegistrations.Add(PosixSignalRegistration.Create(PosixSignal.SIGINT, (ctx) => OnExit(ctx, null)));
+            _signalRegistrations.Add(PosixSignalRegistration.Create(PosixSignal.SIGQUIT, (ctx) => OnExit(ctx, null)));
+            _signalRegistrations.Add(PosixSignalRegistration.Create(PosixSignal.SIGTERM, (ctx) => OnExit(ctx, null)));
         }
 
         public static bool Exited { get { return _exited > 0; } }

@@ -372,12 +372,12 @@ namespace EvtaNo.Core.Common
         private void RedisBaseDataClient_Connected(object sender, FreeRedis.ConnectedEventArgs e)
         {
             // Messages published while disconnected are not delivered, so on reconnect the stored
-            // version is compared with the last known one. Example: local 10 and Redis 12 clears
-            // the whole local cache; Redis 11 leaves it untouched.
+            // version is compared with the last known one. Example: local 10 and Redis 11 or more
+            // clears the whole local cache; Redis 10 leaves it untouched.
             var version = e.Client.Get<long>(_versionKey);
 
             // 如果 Redis 中的版本号比本地记录的大，说明有更新发生
-            if (version - _version > 1 && _subscribed)
+            if (version - _version > 0 && _subscribed)
             {
                 _logger.LogInformation($"Redis版本号：{version},本地版本号：{_version}");
 

@@ -37,6 +37,7 @@ namespace Microsoft.Extensions.DependencyInjection
             {
                 //从配置中获取,如果为空则生成
                 workerId = GeneratorWorkerId();
+                options.WorkerId = (ushort)workerId;
             }
 
             services.AddSingleton(new SnowflakeGenerator(new IdGeneratorOptions

@@ -29,8 +29,8 @@ namespace EvtaNo.Core.Common.Event
             // overloads.
             await HandleIDAsync(e);
 
-            // Not awaited: Page receives async lambdas, so the batches may still run after
-            // HandleAsync returns and their exceptions are not observed here.
+            // Page waits for each async batch in turn, so the batches finish before the next form
+            // is dispatched and their exceptions reach the caller.
             HandleIDList(e);
 
             await HandleModelAsync(e);

@@ -81,8 +81,12 @@ public class RedisIdGenerator
         {
             using (RedisLock.Lock(key, 5, true))
             {
-                long rn = await getMaxSerial();
-                await RedisHelper.SetAsync(key, rn, expire);
+                // Checked again under the lock, so a caller that waited does not reset the counter.
+                if (!RedisHelper.Exists(key))
+                {
+                    long rn = await getMaxSerial();
+                    await RedisHelper.SetAsync(key, rn, expire);
+                }
             }
         }
 
