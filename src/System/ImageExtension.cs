@@ -42,11 +42,11 @@ public static class ImageExtension
     /// <returns></returns>
     public static byte[] CompressImage(this byte[] data, long quality)
     {
-        // Walks the decoders list and matches by format GUID; with no match it returns null, and
+        // Walks the encoders list and matches by format GUID; with no match it returns null, and
         // Save below then gets a null encoder.
         ImageCodecInfo GetEncoder(ImageFormat format)
         {
-            foreach (ImageCodecInfo codec in ImageCodecInfo.GetImageDecoders())
+            foreach (ImageCodecInfo codec in ImageCodecInfo.GetImageEncoders())
             {
                 if (codec.FormatID == format.Guid)
                 {

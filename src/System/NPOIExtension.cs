@@ -167,6 +167,9 @@ namespace System
             rangeMaxRow ??= pictureMaxRow;
             rangeMinCol ??= pictureMinCol;
             rangeMaxCol ??= pictureMaxCol;
+            // -1 for a maximum means no upper limit.
+            if (rangeMaxRow == -1) rangeMaxRow = pictureMaxRow;
+            if (rangeMaxCol == -1) rangeMaxCol = pictureMaxCol;
 
             //完全包含于范围之内
             if (onlyInternal)

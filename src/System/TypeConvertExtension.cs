@@ -181,7 +181,7 @@ namespace System
             var colIndex = 0;
 
             //从字符串中读取列集合
-            var columns = rows[0].Split(columnSplitChars, StringSplitOptions.RemoveEmptyEntries);
+            var columns = rows[0].Split(columnSplitChars, StringSplitOptions.None);
 
             //是否第一行为列
             if (isFirstRowColumn)

@@ -50,15 +50,15 @@ public class ExcelImageTests
         second["second"].Rows.Add("x1");
         var sheets = new List<SheetModel> { main };
         sheets.AddRange(second.DicToTableParams(new Dictionary<string, string[]> { ["second"] = new[] { "X" } }));
-        var broken = new DataTable { Columns = { "Pic", "Level" } };
+        var broken = new DataTable { Columns = { "Pic", "Level No" } };
         broken.Rows.Add(url.Replace("pic.png", "none.png"), "L1");
-        sheets.Add(new SheetModel { SheetName = "third", ImageCellName = "Pic", TableParamsList = new List<TableParams> { new("Pic"), new("Level") { CellDropDownData = new[] { "L1" } } }, Data = broken });
+        sheets.Add(new SheetModel { SheetName = "third", ImageCellName = "Pic", TableParamsList = new List<TableParams> { new("Pic"), new("Level No") { CellDropDownData = new[] { "L1" } } }, Data = broken });
 
         using var excel = NPOIHelper.CreateExcel(sheets);
         var bytes = excel.ToArray();
 
         var workbook = new HSSFWorkbook(new MemoryStream(bytes));
-        Assert.Equal(new[] { "main", "Kind", "second", "third", "Level" }, Enumerable.Range(0, workbook.NumberOfSheets).Select(workbook.GetSheetName));
+        Assert.Equal(new[] { "main", "Kind", "second", "third", "Level No" }, Enumerable.Range(0, workbook.NumberOfSheets).Select(workbook.GetSheetName));
         Assert.Equal(new[] { 1, 4 }, Enumerable.Range(0, workbook.NumberOfSheets).Where(workbook.IsSheetHidden));
         Assert.Empty(workbook.GetSheet("third").GetAllPictureInfos());
         Assert.Equal("B", workbook.GetSheetAt(1).GetRow(2).GetCell(0).StringCellValue);
@@ -69,6 +69,7 @@ public class ExcelImageTests
         Assert.Equal(((short)1, (short)1), sheet.GetMergedRegion(4, 1));
         var pictures = sheet.GetAllPictureInfos();
         Assert.Equal(new[] { (1, 2), (2, 2) }, pictures.Select(p => (p.MinRow, p.MinCol)));
+        Assert.Equal(2, sheet.GetAllPictureInfos(0, -1, 0, -1).Count);
         using (var embedded = Image.FromStream(new MemoryStream(pictures[1].PictureData)))
             Assert.Equal((20, 10), (embedded.Width, embedded.Height));
         Assert.Equal(".png", pictures[0].PictureType.GetExtendName());
@@ -116,6 +117,11 @@ public class ExcelImageTests
         row.CreateCell(3).SetCellFormula("B2*2");
         row.CreateCell(4);
         workbook.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
+        var offset = workbook.CreateSheet("offset");
+        offset.CreateRow(1).CreateCell(1).SetCellValue("H1");
+        offset.GetRow(1).CreateCell(3).SetCellValue("H3");
+        offset.CreateRow(2).CreateCell(1).SetCellValue("v1");
+        offset.GetRow(2).CreateCell(3).SetCellValue("v3");
 
         Assert.Equal(new object[] { 2.5, true, 5.0, null }, Enumerable.Range(1, 4).Select(i => row.GetCell(i).GetValue()));
         Assert.Null(((ICell)null).GetValue());
@@ -123,7 +129,9 @@ public class ExcelImageTests
         var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xls");
         using (var file = File.Create(path)) workbook.Write(file);
         var table = NPOIHelper.ReadExcelToDataTable(path);
+        var shifted = NPOIHelper.ReadExcelToDataTable(path, sheetName: "offset");
         File.Delete(path);
+        Assert.Equal(("v1", "v3"), (shifted.Rows[0]["H1"], shifted.Rows[0]["H3"]));
         Assert.Equal(new DateTime(2024, 3, 4).ToString(), table.Rows[0]["When"]);
         Assert.Equal("2.5", table.Rows[0]["Count"]);
 

@@ -114,6 +114,7 @@ public class StringValueTests
         var noHeader = "1;2\n3;4".StrToDataTable(new[] { "\n" }, new[] { ";" }, false);
         Assert.Equal(("Column1", 2), (noHeader.Columns[1].ColumnName, noHeader.Rows.Count));
         Assert.Null(" ".StrToDataTable(new[] { "\n" }, new[] { "," }));
+        Assert.Equal(new object[] { "", "2", "3" }, ",2,3\n,2,3".StrToDataTable(new[] { "\n" }, new[] { "," }, false).Rows[0].ItemArray);
     }
 
     [Fact]

@@ -36,7 +36,8 @@ namespace EvtaNo.Core.Common
                 }
 
                 // WorkbookFactory detects both .xls and .xlsx from the stream content.
-                return ReadStreamToDataTable(new FileStream(fileName, FileMode.Open, FileAccess.Read), uploadImageFunc, sheetName, isFirstRowColumn);
+                using var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read);
+                return ReadStreamToDataTable(fileStream, uploadImageFunc, sheetName, isFirstRowColumn);
             }
             catch (OBVOVANBaseException ex)
             {
@@ -77,15 +78,17 @@ namespace EvtaNo.Core.Common
                 var startRow = 0;
                 if (sheet != null)
                 {
-                    var headerRow = sheet.GetRow(0);
-                    // Row 0 sets the column count for every row, so data cells to the right of the
-                    // last header cell are not read.
+                    var headerRow = sheet.GetRow(sheet.FirstRowNum);
+                    // The first row sets the column count for every row, so data cells to the right
+                    // of the last header cell are not read.
                     int cellCount = headerRow.LastCellNum;
                     if (isFirstRowColumn)
                     {
-                        for (int j = headerRow.FirstCellNum; j < cellCount; j++)
+                        // Every column from A gets a header, blank cells too, so the columns match
+                        // the cell indexes of the data rows.
+                        for (int j = 0; j < cellCount; j++)
                         {
-                            var cell = headerRow.GetCell(j);
+                            var cell = headerRow.GetCell(j, MissingCellPolicy.CREATE_NULL_AS_BLANK);
                             if (cell != null)
                             {
                                 var cellValue = cell.ToString();
@@ -492,7 +495,7 @@ namespace EvtaNo.Core.Common
                     var name = workbook.CreateName();
                     // With 3 values the name refers to $A$2:$A$4; A1 holds the header and is left
                     // out.
-                    name.RefersToFormula = $"{sheetName}!$A$2:$A${cellValues.Length + 1}";
+                    name.RefersToFormula = $"'{sheetName.Replace("'", "''")}'!$A$2:$A${cellValues.Length + 1}";
                     name.NameName = dicRange;
 
                     // The list applies from row 1 to 65535 (the last .xls row index) in this

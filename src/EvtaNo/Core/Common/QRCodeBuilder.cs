@@ -70,16 +70,16 @@ namespace EvtaNo.Core.Common
         private QRCodeBuilder() { }
         public QRCodeBuilder BackgroundColor(Color backgroundColor)
         {
-            // The value is passed to QRCodeHelper as the dark module color.
-            _darkColor = backgroundColor;
+            // The value is passed to QRCodeHelper as the light module color.
+            _lightColor = backgroundColor;
             return this;
         }
 
 
         public QRCodeBuilder ForeColor(Color foreColor)
         {
-            // The value is passed to QRCodeHelper as the light module color.
-            _lightColor = foreColor;
+            // The value is passed to QRCodeHelper as the dark module color.
+            _darkColor = foreColor;
             return this;
         }
 
@@ -138,7 +138,8 @@ namespace EvtaNo.Core.Common
         public byte[] GetQRCodeBytes(string content)
         {
             // Renders the same image as GetQRCode and returns its bytes.
-            return QRCodeHelper.GetQRCode(content, _pixelsPerModule, _darkColor, _lightColor, _eccLevel, _forceUtf8, _utf8BOM, _eciMode, _requestedVersion, _icon, _iconSizePercent, _iconBorderWidth, _drawQuietZones).ToArray();
+            using var bitmap = QRCodeHelper.GetQRCode(content, _pixelsPerModule, _darkColor, _lightColor, _eccLevel, _forceUtf8, _utf8BOM, _eciMode, _requestedVersion, _icon, _iconSizePercent, _iconBorderWidth, _drawQuietZones);
+            return bitmap.ToArray();
         }
 
         public static QRCodeBuilder Create()

@@ -30,7 +30,8 @@ namespace EvtaNo.Core.Common
                         int y1 = tmpRand.Next(bmp.Height);
                         int y2 = tmpRand.Next(bmp.Height);
                         Color pixelColor = randomColor[tmpRand.Next(randomColor.Length)];
-                        g.DrawLine(new Pen(Color.Silver), x1, y1, x2, y2);
+                        using var pen = new Pen(Color.Silver);
+                        g.DrawLine(pen, x1, y1, x2, y2);
 
                     }
 
@@ -40,12 +41,13 @@ namespace EvtaNo.Core.Common
                     format.LineAlignment = StringAlignment.Center;
                     for (int i = 0; i < code.Length; i++)
                     {
-                        Font font = new Font(fonts[tmpRand.Next(fonts.Length)], 18);
+                        using Font font = new Font(fonts[tmpRand.Next(fonts.Length)], 18);
                         Color randomcolor = randomColor[tmpRand.Next(randomColor.Length)];
                         float angle = tmpRand.Next(-45, 45);
                         g.TranslateTransform(12, 12);
                         g.RotateTransform(angle);
-                        g.DrawString(code[i].ToString(), font, new SolidBrush(randomcolor), -2, 2, format);
+                        using var brush = new SolidBrush(randomcolor);
+                        g.DrawString(code[i].ToString(), font, brush, -2, 2, format);
                         g.RotateTransform(-angle);
                         g.TranslateTransform(2, -12);
                     }

@@ -39,7 +39,11 @@ public sealed class XmlHelper
         if (serializer == null)
         {
             serializer = new XmlSerializer(type, _xmlRoot);
-            _xmlSerializers[key] = serializer;
+            // Hashtable takes one writer at a time.
+            lock (_xmlSerializers)
+            {
+                _xmlSerializers[key] = serializer;
+            }
         }
 
         return serializer;

@@ -48,7 +48,7 @@ public class BarCodeTool
             //设置输出图像格式
             ImageFormat = ImageFormat.Bmp,
         };
-        Image img = obj.Encode(format, text);
+        using Image img = obj.Encode(format, text);
         return img.ToArray();
     }
 
@@ -98,7 +98,7 @@ public class BarCodeTool
             //Code 39 - 此条形码有43个字符的编码, 采用名为Modulo 43的校验和算法
             "code39" => BarcodeFormat.CODE_39,
             // 店招码
-            "gs1-128" => BarcodeFormat.EAN_13,
+            "gs1-128" => BarcodeFormat.CODE_128,
             //CodaBar - 这是一个老的美国邮政码, 有时被用在照片实验室里. 其代号系统称Monarch
             "codabar" => BarcodeFormat.CODABAR,
             _ => BarcodeFormat.CODE_128
@@ -116,9 +116,10 @@ public class BarCodeTool
                 Margin = 2,
                 //是否显示文字
                 PureBarcode = !isShowText,
-                GS1Format = false
+                GS1Format = p_Code.ToLower() == "gs1-128"
             }
         };
-        return writer.Write(text).ToArray();
+        using var bitmap = writer.Write(text);
+        return bitmap.ToArray();
     }
 }

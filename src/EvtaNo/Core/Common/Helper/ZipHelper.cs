@@ -25,6 +25,8 @@ public class ZipHelper
             sourceDirectoryName = Path.Combine(AppContext.BaseDirectory, directoryName, sourceDirectoryName);
             string filePath = Path.Combine(AppContext.BaseDirectory, directoryName, compressedFileName);
 
+            // A zip left by an earlier call is replaced.
+            File.Delete(filePath);
             ZipFile.CreateFromDirectory(sourceDirectoryName, filePath);
             return new MemoryStream(File.ReadAllBytes(filePath));
         }
