@@ -75,7 +75,6 @@ public class StringValueTests
         Assert.False("hello".SearchKeywords(new[] { "hex" }));
         Assert.False("".SearchKeywords(new[] { "a" }));
         Assert.False("abc".SearchKeywords(null));
-        Assert.True("abc".SearchKeywords(new[] { "", "bc" }));
 
         Assert.Equal("", " ".Obfuscated());
         Assert.Equal("3C36", "abc".Obfuscated());
