@@ -96,6 +96,12 @@ namespace EvtaNo.Core.Common
 
         #region 私有方法
         /// <summary>
+        /// A failed read comes after the command was sent, so it is not retried and the server
+        /// never applies one command twice; other errors are.
+        /// </summary>
+        private static bool IsRetried(Exception ex)
+            => !(ex is System.Net.ProtocolViolationException && ex.Message.StartsWith("Socket.Read"));
+        /// <summary>
         /// With no client the action is skipped silently, so calls made before initialization or
         /// after Dispose do nothing and raise no error.
         /// </summary>
@@ -107,11 +113,9 @@ namespace EvtaNo.Core.Common
             }
             else
             {
-                // One initial attempt plus up to 3 retries; the fourth failure is rethrown. A failed
-                // read comes after the command was sent, so it is not retried and the server never
-                // applies one command twice.
+                // One initial attempt plus up to 3 retries; the fourth failure is rethrown.
                 Policy
-                    .Handle<Exception>(ex => !(ex is System.Net.ProtocolViolationException && ex.Message.StartsWith("Socket.Read")))
+                    .Handle<Exception>(IsRetried)
                     .Retry(3, (ex, retryCount) =>
                     {
                         // Only errors whose message mentions Dns.GetHostEntry wait before
@@ -138,7 +142,7 @@ namespace EvtaNo.Core.Common
             else
             {
                 return Policy
-                    .Handle<Exception>(ex => !(ex is System.Net.ProtocolViolationException && ex.Message.StartsWith("Socket.Read")))
+                    .Handle<Exception>(IsRetried)
                     .Retry(3, (ex, retryCount) =>
                     {
                         if (ex.Message.Contains("Dns.GetHostEntry"))
