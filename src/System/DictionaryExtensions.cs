@@ -21,9 +21,9 @@ public static class DictionaryExtensions
     {
         // Needs both the key and a value that is a TValue; a stored null or a value of another
         // type returns false.
-        if (dictionary.TryGetValue(key, out object? obj) && obj is TValue)
+        if (dictionary.TryGetValue(key, out object? obj) && obj is TValue typedValue)
         {
-            value = (TValue)obj;
+            value = typedValue;
             return true;
         }
         value = default(TValue);

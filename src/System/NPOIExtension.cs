@@ -122,7 +122,7 @@ namespace System
 
             // Pictures are found through the sheet's drawing relations, since an XSSF sheet can
             // hold several drawing parts.
-            foreach (NPOI.POIXMLDocumentPart dr in ((NPOI.POIXMLDocumentPart)sheet).GetRelations())
+            foreach (NPOI.POIXMLDocumentPart dr in sheet.GetRelations())
             {
                 if (dr is NPOI.XSSF.UserModel.XSSFDrawing drawing)
                 {

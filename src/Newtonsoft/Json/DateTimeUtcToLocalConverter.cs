@@ -15,8 +15,7 @@ public class DateTimeUtcToLocalConverter : JsonConverter<DateTime>
     public override DateTime ReadJson(JsonReader reader, Type objectType, DateTime existingValue, bool hasExistingValue, JsonSerializer serializer)
     {
         var token = JToken.ReadFrom(reader);
-        var utcTime = token.Value<DateTime>();
-        return utcTime;
+        return token.Value<DateTime>();
     }
 
     public override void WriteJson(JsonWriter writer, DateTime utcTime, JsonSerializer serializer)

@@ -14,8 +14,7 @@ public class LongToStringConverter : JsonConverter<long>
     public override long ReadJson(JsonReader reader, Type objectType, long existingValue, bool hasExistingValue, JsonSerializer serializer)
     {
         var token = JToken.ReadFrom(reader);
-        var longVal = token.Value<long>();
-        return longVal;
+        return token.Value<long>();
     }
 
     /// <summary>

@@ -50,13 +50,11 @@ public class DefaultIdGenerator<T> : AbstractIdGenerator<T>
 
     public override (DateTime time, int clockid, int sequence) TryParse(long id)
     {
-        int clockId;
-        DateTime time = BaseTime;
-        time = time.AddMilliseconds(id >> 4);
+        DateTime time = BaseTime.AddMilliseconds(id >> 4);
         // The returned time is local, and the sequence is always 0 for this layout.
         DateTime dt = time.ToLocalTime();
 
-        clockId = (int)(id & WorkerIdBits._3BitAnd7);
+        int clockId = (int)(id & WorkerIdBits._3BitAnd7);
         return (dt, clockId, 0);
     }
 }

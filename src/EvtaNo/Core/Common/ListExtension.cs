@@ -55,8 +55,7 @@ namespace EvtaNo.Core.Common
                         tempList.Add(obj);
                     }
 
-                    object[] array = tempList.ToArray();
-                    result.LoadDataRow(array, true);
+                    result.LoadDataRow(tempList.ToArray(), true);
                 }
             }
 

@@ -416,10 +416,8 @@ namespace EvtaNo.Core.Common
                 var workbook = WorkbookFactory.Create(fileStream); //使用接口，自动识别excel2003/2007格式
 
                 var sheetNameList = cellInfoList.GroupBy(g => g.SheetName).Select(x => x.Key).ToList();
-                foreach (var sheetNameItem in sheetNameList)
+                foreach (var sheetName in sheetNameList)
                 {
-                    var sheetName = sheetNameItem;
-
                     // Cells are written sheet by sheet; a sheet name not in the template gives a
                     // null sheet, and the call throws.
                     ISheet sheet = workbook.GetSheet(sheetName);
@@ -462,7 +460,6 @@ namespace EvtaNo.Core.Common
             // -1 means no column shows pictures.
             var imageCellIndex = -1;
 
-            int count = 0;
             var index = 0;
             foreach (var item in model.TableParamsList)
             {

@@ -32,10 +32,9 @@ public static class OBVOVANSignKey
         {
             if(!string.IsNullOrWhiteSpace(_keyCache[i]))
             {
-                var b  = func.Invoke(_keyCache[i]);
-                if (b)
+                if (func.Invoke(_keyCache[i]))
                 {
-                    return b;
+                    return true;
                 }
             }
         }

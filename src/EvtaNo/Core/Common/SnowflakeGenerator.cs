@@ -62,12 +62,10 @@ public class SnowflakeGenerator : AbstractIdGenerator<string>
 
     public override (DateTime time, int clockid, int sequence) TryParse(long id)
     {
-        var time = BaseTime;
-        time = time.AddMilliseconds(id >> 22);
+        var time = BaseTime.AddMilliseconds(id >> 22);
         DateTime dt = time.ToLocalTime();
-        int clock, seq;
-        clock = (int)((id >> 12) & WorkerIdBits._10BitMax);
-        seq = (int)(id & WorkerIdBits._12BitMax);
+        int clock = (int)((id >> 12) & WorkerIdBits._10BitMax);
+        int seq = (int)(id & WorkerIdBits._12BitMax);
         return (dt, clock, seq);
     }
 }

@@ -34,8 +34,7 @@ public class InnerApiSignCheckAttribute : ActionFilterAttribute
         {
             var sign = context.HttpContext.Request.Headers["Api-Sign"];
             long timestamp = context.HttpContext.Request.Headers["Api-TimeStamp"].ObjToInt64();
-            bool prm = InnerInterfaceSign.CheckSign(sign, timestamp);
-            if (!prm)
+            if (!InnerInterfaceSign.CheckSign(sign, timestamp))
             {
                 context.Result = new ContentResult
                 {

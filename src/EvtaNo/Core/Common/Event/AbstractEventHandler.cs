@@ -40,11 +40,10 @@ namespace EvtaNo.Core.Common.Event
 
         private async Task HandleIDAsync(EventArg e)
         {
-            long longID;
             if (e.ID == null) return;
             // Only positive longs go to the long overload; an int ID matches neither branch and is
             // ignored.
-            if (e.ID is long && (longID = (long)e.ID) > 0)
+            if (e.ID is long longID && longID > 0)
             {
                 await HandleAsync(longID);
                 return;
@@ -165,13 +164,11 @@ namespace EvtaNo.Core.Common.Event
         /// </summary>
         protected override async Task HandleAsync(List<object> models)
         {
-            T model;
             List<T> list = new List<T>();
             foreach (var item in models)
             {
-                if (item is T)
+                if (item is T model)
                 {
-                    model = (T)item;
                     list.Add(model);
                 }
             }
@@ -186,11 +183,9 @@ namespace EvtaNo.Core.Common.Event
         /// </summary>
         protected override async Task HandleAsync(object model)
         {
-            T tmodel;
             if (model is T t)
             {
-                tmodel = t;
-                await HandleAsync(tmodel);
+                await HandleAsync(t);
             }
         }
 
