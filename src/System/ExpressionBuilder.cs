@@ -19,7 +19,7 @@ namespace System
         {
             // Uses short-circuit AndAlso, which query providers such as LINQ to Entities translate
             // directly.
-            return first.AndAlso(second, Expression.AndAlso);
+            return first.Combine(second, Expression.AndAlso);
         }
         #endregion
 
@@ -34,7 +34,7 @@ namespace System
         public static Expression<Func<T, bool>> Or<T>(this Expression<Func<T, bool>> first, Expression<Func<T, bool>> second)
         {
             // Routed through the same merging helper, only with OrElse as the combining operator.
-            return first.AndAlso(second, Expression.OrElse);
+            return first.Combine(second, Expression.OrElse);
         }
         #endregion
 
@@ -73,7 +73,7 @@ namespace System
         }
         #endregion
 
-        #region private static Expression<Func<T, bool>> AndAlso<T>(this Expression<Func<T, bool>> expr1,Expression<Func<T, bool>> expr2, Func<Expression, Expression, BinaryExpression> func)
+        #region private static Expression<Func<T, bool>> Combine<T>(this Expression<Func<T, bool>> expr1,Expression<Func<T, bool>> expr2, Func<Expression, Expression, BinaryExpression> func)
         /// <summary>
         /// Express And Or 合併
         /// </summary>
@@ -82,7 +82,7 @@ namespace System
         /// <param name="expr2"></param>
         /// <param name="func"></param>
         /// <returns></returns>
-        private static Expression<Func<T, bool>> AndAlso<T>(
+        private static Expression<Func<T, bool>> Combine<T>(
             this Expression<Func<T, bool>> expr1,
             Expression<Func<T, bool>> expr2, Func<Expression, Expression, BinaryExpression> func)
         {

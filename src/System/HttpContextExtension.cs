@@ -53,7 +53,7 @@ namespace System
             }
             @this.Response.StatusCode = 401;
             @this.Response.ContentType = MediaTypeNames.Application.Json + ";charset=utf-8";
-            await @this.Response.WriteAsync(InnerApiSignCheckAttribute._ResponseContent);
+            await @this.Response.WriteAsync(InnerApiSignCheckAttribute._responseContent);
         }
     }
 }

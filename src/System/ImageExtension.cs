@@ -69,15 +69,15 @@ public static class ImageExtension
 
         // 设置编码器参数
         var encoderParams = new EncoderParameters(1);
-        var quality1 = new EncoderParameter(Encoder.Quality, quality);
-        encoderParams.Param[0] = quality1;
-        using MemoryStream ms2 = new MemoryStream();
+        var qualityParameter = new EncoderParameter(Encoder.Quality, quality);
+        encoderParams.Param[0] = qualityParameter;
+        using MemoryStream output = new MemoryStream();
         // Saves the Bitmap copy rather than img, because the source stream must stay open while
         // img is in use.
-        bitmap.Save(ms2, encoder, encoderParams);
+        bitmap.Save(output, encoder, encoderParams);
         encoderParams.Dispose();
-        quality1.Dispose();
-        return ms2.ToArray();
+        qualityParameter.Dispose();
+        return output.ToArray();
     }
 
     private static ImageFormat GetImageFormat(Image image)

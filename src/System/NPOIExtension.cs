@@ -96,9 +96,9 @@ namespace System
 
             // DrawingPatriarch is null when the sheet has no drawing, and the pattern match then
             // returns an empty list.
-            if (sheet.DrawingPatriarch is NPOI.HSSF.UserModel.HSSFShapeContainer patr)
+            if (sheet.DrawingPatriarch is NPOI.HSSF.UserModel.HSSFShapeContainer patriarch)
             {
-                foreach (NPOI.HSSF.UserModel.HSSFShape shape in patr.Children)
+                foreach (NPOI.HSSF.UserModel.HSSFShape shape in patriarch.Children)
                 {
                     // Only pictures with a client (cell) anchor are read. Other shapes and other
                     // anchor types are skipped.
@@ -122,9 +122,9 @@ namespace System
 
             // Pictures are found through the sheet's drawing relations, since an XSSF sheet can
             // hold several drawing parts.
-            foreach (NPOI.POIXMLDocumentPart dr in sheet.GetRelations())
+            foreach (NPOI.POIXMLDocumentPart relation in sheet.GetRelations())
             {
-                if (dr is NPOI.XSSF.UserModel.XSSFDrawing drawing)
+                if (relation is NPOI.XSSF.UserModel.XSSFDrawing drawing)
                 {
                     foreach (NPOI.XSSF.UserModel.XSSFShape shape in drawing.GetShapes())
                     {

@@ -248,14 +248,14 @@ public static class StringExtension
         {
             switch (args[i])
             {
-                case DateTime v1:
+                case DateTime dateTime:
                     {
                         // Only DateTime arguments whose placeholder appears without a format, as
                         // "{0}", are rewritten; "{0:yyyy}" keeps the DateTime and its own format.
                         // The caller's args array is changed in place.
                         if (@this.Contains("{" + i + "}"))
                         {
-                            args[i] = v1.ToString("yyyy-MM-dd HH:mm:ss");
+                            args[i] = dateTime.ToString("yyyy-MM-dd HH:mm:ss");
                         }
                     }
                     break;

@@ -177,8 +177,8 @@ namespace System
                 return null;
             }
 
-            //默认列的索引
-            var colIndex = 0;
+            //数据起始行的索引
+            var startRowIndex = 0;
 
             //从字符串中读取列集合
             var columns = rows[0].Split(columnSplitChars, StringSplitOptions.None);
@@ -216,7 +216,7 @@ namespace System
                     dt.Columns.Add(new DataColumn(tempColumnName));
                 }
                 // Data rows start after the header row. Without a header, row 0 is read as data.
-                colIndex = 1;    //跳过首行索引
+                startRowIndex = 1;    //跳过首行索引
             }
             else
             {
@@ -227,7 +227,7 @@ namespace System
                 }
             }
 
-            for (int i = colIndex; i < rows.Length; i++)
+            for (int i = startRowIndex; i < rows.Length; i++)
             {
                 // StringSplitOptions.None keeps empty cells, so the values stay aligned with their
                 // columns. RemoveEmptyEntries would shift them left.

@@ -19,14 +19,14 @@ namespace EvtaNo.Core.Common
         /// <returns></returns>
         public static List<Assembly> GetReferanceAssemblies(this AppDomain @this)
         {
-            List<Assembly> assembies = new List<Assembly>();
+            List<Assembly> assemblies = new List<Assembly>();
 
             @this.GetAssemblies().ToList().ForEach(i =>
             {
-                GetReferanceAssemblies(i, assembies);
+                GetReferanceAssemblies(i, assemblies);
             });
 
-            return assembies;
+            return assemblies;
         }
 
         /// <summary>
@@ -38,12 +38,12 @@ namespace EvtaNo.Core.Common
         {
             assembly.GetReferencedAssemblies().ToList().ForEach(i =>
             {
-                var ass = Assembly.Load(i);
+                var referencedAssembly = Assembly.Load(i);
 
-                if (!list.Contains(ass))
+                if (!list.Contains(referencedAssembly))
                 {
-                    list.Add(ass);
-                    GetReferanceAssemblies(ass, list);
+                    list.Add(referencedAssembly);
+                    GetReferanceAssemblies(referencedAssembly, list);
                 }
             });
         }

@@ -38,11 +38,11 @@ internal class BaseDataCacheService : IBaseDataCacheService, IDisposable
         lock (this)
         {
             // Keys are lower-cased here and in Get and Delete, so lookups ignore case.
-            using (var value1 = this._memoryCache.CreateEntry(key.ToLower()))
+            using (var entry = this._memoryCache.CreateEntry(key.ToLower()))
             {
-                value1.Value = value;
+                entry.Value = value;
                 // Links the entry to the current reset token; cancelling that token evicts it.
-                value1.AddExpirationToken(new CancellationChangeToken(_resetCacheToken.Token));
+                entry.AddExpirationToken(new CancellationChangeToken(_resetCacheToken.Token));
                 this._memoryCache.Set(key.ToLower(), value);
                 return true;
             }

@@ -19,10 +19,10 @@ namespace EvtaNo.Core.Common
             TargetObject t = Activator.CreateInstance<TargetObject>();
             try
             {
-                Type mType = s.GetType();
+                Type sType = s.GetType();
                 Type tType = typeof(TargetObject);
 
-                foreach (PropertyInfo sPro in mType.GetProperties())
+                foreach (PropertyInfo sPro in sType.GetProperties())
                 {
                     string tname = (prefix != "" && sPro.Name.IndexOf(prefix) != -1) ? sPro.Name.Replace(prefix, "") : prefix + sPro.Name;
 

@@ -33,8 +33,8 @@ namespace EvtaNo.Core.Common
             var result = new DataTable();
             if (list.Count > 0)
             {
-                PropertyInfo[] propertys = list[0].GetType().GetProperties();
-                foreach (PropertyInfo pi in propertys)
+                PropertyInfo[] properties = list[0].GetType().GetProperties();
+                foreach (PropertyInfo pi in properties)
                 {
                     var columnType = pi.PropertyType;
                     if (columnType.IsGenericType && columnType.GetGenericTypeDefinition() == typeof(Nullable<>))
@@ -49,7 +49,7 @@ namespace EvtaNo.Core.Common
                 for (int i = 0; i < list.Count; i++)
                 {
                     ArrayList tempList = new ArrayList();
-                    foreach (PropertyInfo pi in propertys)
+                    foreach (PropertyInfo pi in properties)
                     {
                         object obj = pi.GetValue(list[i], null);
                         tempList.Add(obj);

@@ -2,7 +2,7 @@ namespace EvtaNo.Core.Common;
 
 public class SnowflakeGenerator : AbstractIdGenerator<string>
 {
-    int _Sequence;
+    int _sequence;
     /// <summary>
     /// Holds the most recently constructed instance; null until one is built.
     /// </summary>
@@ -22,7 +22,7 @@ public class SnowflakeGenerator : AbstractIdGenerator<string>
         int workerId = WorkerId & WorkerIdBits._10BitMax;
         // The counter runs across milliseconds and is masked, so it repeats values rather than
         // resetting each millisecond.
-        int sequence = Interlocked.Increment(ref _Sequence) & WorkerIdBits._12BitMax;
+        int sequence = Interlocked.Increment(ref _sequence) & WorkerIdBits._12BitMax;
 
         if (time < LastTime)
         {
@@ -50,7 +50,7 @@ public class SnowflakeGenerator : AbstractIdGenerator<string>
     {
         long timestamp = (long)(time.ToUniversalTime() - BaseTime).TotalMilliseconds;
         int workId = WorkerId & WorkerIdBits._10BitMax;
-        int sequence = Interlocked.Increment(ref _Sequence) & WorkerIdBits._12BitMax;
+        int sequence = Interlocked.Increment(ref _sequence) & WorkerIdBits._12BitMax;
         return timestamp << 22 | workId << 12 | sequence;
 
     }

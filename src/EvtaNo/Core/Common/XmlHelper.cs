@@ -66,12 +66,12 @@ public sealed class XmlHelper
 
         using var stream = new MemoryStream();
         using var writer = XmlWriter.Create(stream, settings);
-        var ser = GetTypedSerializer(type);
+        var serializer = GetTypedSerializer(type);
         // Mapping the empty prefix to the empty namespace keeps xmlns:xsi and xmlns:xsd off the
         // root element.
-        var emptyNamepsaces = new XmlSerializerNamespaces();
-        emptyNamepsaces.Add(string.Empty, string.Empty);
-        ser.Serialize(writer, obj, emptyNamepsaces);
+        var emptyNamespaces = new XmlSerializerNamespaces();
+        emptyNamespaces.Add(string.Empty, string.Empty);
+        serializer.Serialize(writer, obj, emptyNamespaces);
         // Flush pushes buffered output into the stream before ToArray reads it.
         writer.Flush();
         // Drops self-closing elements marked nil="true" under any prefix (the serializer names it

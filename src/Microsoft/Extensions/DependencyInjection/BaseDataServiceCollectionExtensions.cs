@@ -31,10 +31,10 @@ public static class BaseDataServiceCollectionExtensions
         {
             var lifetime = x.GetService<IHostApplicationLifetime>();
             var cacheService = x.GetRequiredService<IBaseDataCacheService>();
-            var _logger = x.GetRequiredService<ILogger<BaseDataService>>();
+            var logger = x.GetRequiredService<ILogger<BaseDataService>>();
             // The topic name is lower-cased before use; the lifetime may be null since GetService
             // is used.
-            return new BaseDataService(lifetime, cacheService, _logger, topicName.ToLower());
+            return new BaseDataService(lifetime, cacheService, logger, topicName.ToLower());
         });
         return services;
     }

@@ -11,11 +11,11 @@ namespace EvtaNo.Core.Common.Attributes;
 /// </summary>
 public class InnerApiSignCheckAttribute : ActionFilterAttribute
 {
-    internal static readonly string _ResponseContent;
+    internal static readonly string _responseContent;
 
     static InnerApiSignCheckAttribute()
     {
-        _ResponseContent = new MessageModel<string>() { status = MessageModelStatusCode.Code401, success = false, msg = "非法访问" }.ToJsonString()!;
+        _responseContent = new MessageModel<string>() { status = MessageModelStatusCode.Code401, success = false, msg = "非法访问" }.ToJsonString()!;
     }
 
     public override void OnActionExecuting(ActionExecutingContext context)
@@ -25,7 +25,7 @@ public class InnerApiSignCheckAttribute : ActionFilterAttribute
         {
             context.Result = new ContentResult
             {
-                Content = _ResponseContent,
+                Content = _responseContent,
                 ContentType = MediaTypeNames.Application.Json + ";charset=utf-8",
                 StatusCode = 401
             };
@@ -38,7 +38,7 @@ public class InnerApiSignCheckAttribute : ActionFilterAttribute
             {
                 context.Result = new ContentResult
                 {
-                    Content = _ResponseContent,
+                    Content = _responseContent,
                     ContentType = MediaTypeNames.Application.Json + ";charset=utf-8",
                     StatusCode = 401
                 };

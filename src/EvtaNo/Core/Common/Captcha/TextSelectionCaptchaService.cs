@@ -7,7 +7,7 @@ namespace EvtaNo.Core.Common.Captcha
     {
         private readonly ICaptchaCodeStorageProvider _captchaCodeStorageProvider;
         private readonly IImageGenerator _imageGenerator;
-        private readonly ITicketService ticketService;
+        private readonly ITicketService _ticketService;
 
         public TextSelectionCaptchaService(IImageGenerator imageGenerator,
             ICaptchaCodeStorageProvider captchaCodeStorageProvider,
@@ -15,7 +15,7 @@ namespace EvtaNo.Core.Common.Captcha
         {
             _imageGenerator = imageGenerator;
             _captchaCodeStorageProvider = captchaCodeStorageProvider;
-            this.ticketService = ticketService;
+            _ticketService = ticketService;
         }
 
         public (string, char[], byte[]) GenerateCode(int length)
@@ -79,7 +79,7 @@ namespace EvtaNo.Core.Common.Captcha
                     return string.Empty;
             }
 
-            return ticketService.GenerateTicket();
+            return _ticketService.GenerateTicket();
         }
     }
 }

@@ -18,8 +18,8 @@ public class ActionModelStateInvalidFilterAttribute : ActionFilterAttribute
                 Dictionary<string, List<string>> keyValuePairs = context.ModelState.ToDictionary(dic => dic.Key,
                     dic => dic.Value!.Errors.Select(p => p.ErrorMessage).ToList());
 
-                List<string>? erroList = keyValuePairs.Values.FirstOrDefault(v => v.Count > 0);
-                MessageModel<string>? m = MessageModel<string>.Fail(erroList?.FirstOrDefault(), null);
+                List<string>? errorList = keyValuePairs.Values.FirstOrDefault(v => v.Count > 0);
+                MessageModel<string>? m = MessageModel<string>.Fail(errorList?.FirstOrDefault(), null);
                 m.errors = keyValuePairs;
                 context.Result = new ContentResult
                 {

@@ -84,8 +84,8 @@ public class RedisIdGenerator
                 // Checked again under the lock, so a caller that waited does not reset the counter.
                 if (!RedisHelper.Exists(key))
                 {
-                    long rn = await getMaxSerial();
-                    await RedisHelper.SetAsync(key, rn, expire);
+                    long maxSerial = await getMaxSerial();
+                    await RedisHelper.SetAsync(key, maxSerial, expire);
                 }
             }
         }

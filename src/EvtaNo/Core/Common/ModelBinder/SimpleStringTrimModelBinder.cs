@@ -24,16 +24,16 @@ public class SimpleStringTrimModelBinder : IModelBinder
             throw new ArgumentNullException(nameof(bindingContext));
         }
 
-        IValueProvider vp = bindingContext.ValueProvider;
-        string? model = bindingContext.ModelName;
-        ValueProviderResult valueProResult = vp.GetValue(model);
+        IValueProvider valueProvider = bindingContext.ValueProvider;
+        string? modelName = bindingContext.ModelName;
+        ValueProviderResult valueProResult = valueProvider.GetValue(modelName);
         if (valueProResult == ValueProviderResult.None)
         {
             return Task.CompletedTask;
         }
 
         string? val = valueProResult.FirstValue!.Trim();
-        bindingContext.ModelState.SetModelValue(model, new ValueProviderResult(val));
+        bindingContext.ModelState.SetModelValue(modelName, new ValueProviderResult(val));
         var simpleTypeModelBinder = new SimpleTypeModelBinder(_type,
             (ILoggerFactory)bindingContext.HttpContext.RequestServices.GetService(typeof(ILoggerFactory)));
         simpleTypeModelBinder.BindModelAsync(bindingContext);

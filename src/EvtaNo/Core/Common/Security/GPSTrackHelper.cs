@@ -33,7 +33,7 @@ namespace EvtaNo.Core.Common.Security
 
             return ASCIIEncoding.ASCII.GetBytes(sTemp);
         }
-        private static string Encryp(string Source)
+        private static string Encrypt(string source)
         {
             using (RijndaelManaged rijndaelManaged = new RijndaelManaged())
             using (MemoryStream memoryStream = new MemoryStream())
@@ -43,7 +43,7 @@ namespace EvtaNo.Core.Common.Security
                 var iTransform = rijndaelManaged.CreateEncryptor();
                 using (CryptoStream cryptoStream = new CryptoStream(memoryStream, iTransform, CryptoStreamMode.Write))
                 {
-                    byte[] bytIn = UTF8Encoding.UTF8.GetBytes(Source);
+                    byte[] bytIn = UTF8Encoding.UTF8.GetBytes(source);
                     cryptoStream.Write(bytIn, 0, bytIn.Length);
                     cryptoStream.FlushFinalBlock();
                     return Convert.ToBase64String(memoryStream.ToArray());
@@ -59,7 +59,7 @@ namespace EvtaNo.Core.Common.Security
         /// <returns></returns>
         public static string GPSTrackNoEncode(string gpsTrackNo)
         {
-            return Encryp(new
+            return Encrypt(new
             {
                 uno = Appsettings.App("WorkerName"),
                 wno = "0",
