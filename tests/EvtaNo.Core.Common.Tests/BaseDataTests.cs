@@ -38,30 +38,30 @@ public class BaseDataTests
         var a = nodeA.Services.GetRequiredService<IBaseDataService>();
         var b = nodeB.Services.GetRequiredService<IBaseDataService>();
 
-        a.Set("j3:key", "one");
-        Assert.Equal("one", b.Get("j3:key"));
+        a.Set("basedata:key", "one");
+        Assert.Equal("one", b.Get("basedata:key"));
 
-        a.Set("j3:key", "two");
-        Assert.Equal("two", await WaitFor(() => b.Get("j3:key"), "two"));
+        a.Set("basedata:key", "two");
+        Assert.Equal("two", await WaitFor(() => b.Get("basedata:key"), "two"));
 
-        RedisBaseDataClient.Set("j3:key", "direct");
-        Assert.Equal("two", b.Get("j3:key"));
-        a.Delete("j3:key");
-        Assert.Equal("direct", await WaitFor(() => b.Get("j3:key"), "direct"));
+        RedisBaseDataClient.Set("basedata:key", "direct");
+        Assert.Equal("two", b.Get("basedata:key"));
+        a.Delete("basedata:key");
+        Assert.Equal("direct", await WaitFor(() => b.Get("basedata:key"), "direct"));
 
-        Assert.True(await a.SetAsync(new List<BaseDataCacheModel<JobModel>> { new("J3:List:A", new JobModel { Name = "a" }), new("J3:List:B", new JobModel { Name = "b" }) }));
-        Assert.Equal("b", b.Get<JobModel>("j3:list:b").Name);
-        Assert.Contains("\"a\"", await ManagerRedisClient.ExecuteAsync(c => c.GetAsync("j3:list:a")));
+        Assert.True(await a.SetAsync(new List<BaseDataCacheModel<JobModel>> { new("BaseData:List:A", new JobModel { Name = "a" }), new("BaseData:List:B", new JobModel { Name = "b" }) }));
+        Assert.Equal("b", b.Get<JobModel>("basedata:list:b").Name);
+        Assert.Contains("\"a\"", await ManagerRedisClient.ExecuteAsync(c => c.GetAsync("basedata:list:a")));
         Assert.False(a.Set(new List<BaseDataCacheModel<JobModel>>()));
-        a.Set("J3:City:BJ", "北京");
-        Assert.Equal("北京", b.Get("J3:City:BJ"));
-        await a.SetAsync("j3:stock:count", 42);
-        Assert.Equal(42, await b.GetAsync<int>("j3:stock:count"));
-        Assert.Equal(42, b.Get<int>("j3:stock:count"));
+        a.Set("BaseData:City:BJ", "北京");
+        Assert.Equal("北京", b.Get("BaseData:City:BJ"));
+        await a.SetAsync("basedata:stock:count", 42);
+        Assert.Equal(42, await b.GetAsync<int>("basedata:stock:count"));
+        Assert.Equal(42, b.Get<int>("basedata:stock:count"));
 
-        Assert.Equal(string.Empty, b.Get("j3:missing"));
-        Assert.Null(b.Get<List<int>>("j3:missing"));
-        Assert.Equal(string.Empty, await b.GetAsync("j3:missing"));
+        Assert.Equal(string.Empty, b.Get("basedata:missing"));
+        Assert.Null(b.Get<List<int>>("basedata:missing"));
+        Assert.Equal(string.Empty, await b.GetAsync("basedata:missing"));
     }
 
     [Fact]

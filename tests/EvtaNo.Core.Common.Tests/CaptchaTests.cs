@@ -60,13 +60,13 @@ public class CaptchaTests
         AssertImage(image, 120, 40);
         Assert.Matches("^[0-9]{5}$", storage.GetCode<string>(key));
 
-        storage.SaveCode("j8:letters", "AbCd");
-        Assert.False(captcha.ValidateCode("j8:letters", " "));
-        Assert.False(captcha.ValidateCode("j8:letters", "abce"));
-        Assert.False(captcha.ValidateCode("j8:letters", "abcd"));
-        storage.SaveCode("j8:letters", "AbCd");
-        Assert.True(captcha.ValidateCode("j8:letters", "aBcD"));
-        Assert.False(captcha.ValidateCode("j8:letters", "aBcD"));
+        storage.SaveCode("captcha:letters", "AbCd");
+        Assert.False(captcha.ValidateCode("captcha:letters", " "));
+        Assert.False(captcha.ValidateCode("captcha:letters", "abce"));
+        Assert.False(captcha.ValidateCode("captcha:letters", "abcd"));
+        storage.SaveCode("captcha:letters", "AbCd");
+        Assert.True(captcha.ValidateCode("captcha:letters", "aBcD"));
+        Assert.False(captcha.ValidateCode("captcha:letters", "aBcD"));
     }
 
     [Fact]

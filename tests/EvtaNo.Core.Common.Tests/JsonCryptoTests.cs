@@ -86,9 +86,9 @@ public class JsonCryptoTests
     {
         TestRedis.EnsureStarted();
         using var client = new RedisClient(Appsettings.App("Redis", "ConnectionString")).InitJsonConvert();
-        client.Set("j24:item", new XmlItem { Name = "r", Count = 4 });
-        Assert.Contains("\"Name\":\"r\"", client.Get("j24:item"));
-        Assert.Equal(4, client.Get<XmlItem>("j24:item").Count);
+        client.Set("json:item", new XmlItem { Name = "r", Count = 4 });
+        Assert.Contains("\"Name\":\"r\"", client.Get("json:item"));
+        Assert.Equal(4, client.Get<XmlItem>("json:item").Count);
     }
 
     [Fact]

@@ -32,29 +32,29 @@ public class RedisTests
     [Fact]
     public async Task AddRedis_WiresClientsPrefixAndRedisHelper()
     {
-        RedisBaseDataClient.Set("J1:Str", "v1");
-        Assert.Equal("v1", RedisBaseDataClient.Get("j1:str"));
-        Assert.Equal(5, RedisBaseDataClient.IncrBy("j1:n", 5));
-        Assert.True(RedisBaseDataClient.Expire("j1:n", 100));
-        Assert.InRange(RedisBaseDataClient.Ttl("j1:n"), 1, 100);
-        RedisBaseDataClient.LPush("j1:list", "a", "b");
-        Assert.Equal(2, RedisBaseDataClient.LLen("j1:list"));
-        Assert.Equal("b", RedisBaseDataClient.LPop("j1:list"));
-        Assert.True(RedisBaseDataClient.SetNx("j1:nx", 1));
-        Assert.False(RedisBaseDataClient.SetNx("j1:nx", 2));
-        Assert.Equal(1, RedisBaseDataClient.Del("j1:nx"));
-        Assert.False(RedisBaseDataClient.Exists("j1:nx"));
+        RedisBaseDataClient.Set("Redis:Str", "v1");
+        Assert.Equal("v1", RedisBaseDataClient.Get("redis:str"));
+        Assert.Equal(5, RedisBaseDataClient.IncrBy("redis:n", 5));
+        Assert.True(RedisBaseDataClient.Expire("redis:n", 100));
+        Assert.InRange(RedisBaseDataClient.Ttl("redis:n"), 1, 100);
+        RedisBaseDataClient.LPush("redis:list", "a", "b");
+        Assert.Equal(2, RedisBaseDataClient.LLen("redis:list"));
+        Assert.Equal("b", RedisBaseDataClient.LPop("redis:list"));
+        Assert.True(RedisBaseDataClient.SetNx("redis:nx", 1));
+        Assert.False(RedisBaseDataClient.SetNx("redis:nx", 2));
+        Assert.Equal(1, RedisBaseDataClient.Del("redis:nx"));
+        Assert.False(RedisBaseDataClient.Exists("redis:nx"));
 
         RedisExtClient.Set("Ext:Key", "ext");
         var stored = await ManagerRedisClient.ExecuteAsync(client => client.GetAsync("testapp:ext:key"));
         Assert.Equal("ext", stored);
-        Assert.Contains("j1:str", AbstractRedisClient<RedisBaseDataClient>.Scan(0, count: 1000).items);
+        Assert.Contains("redis:str", AbstractRedisClient<RedisBaseDataClient>.Scan(0, count: 1000).items);
         var ext = (await RedisExtClient.ScanAsync(0, count: 1000)).items;
         Assert.Contains("testapp:ext:key", ext);
         Assert.All(ext, key => Assert.StartsWith("testapp:", key));
 
-        RedisHelper.Set("j1:helper", "h");
-        Assert.Equal("h", RedisHelper.Get("j1:helper"));
+        RedisHelper.Set("redis:helper", "h");
+        Assert.Equal("h", RedisHelper.Get("redis:helper"));
     }
 
     private abstract class SilentRedis { }
@@ -110,10 +110,10 @@ public class RedisTests
         await ManagerRedisClient.ExecuteAsync(async client =>
         {
             used = client;
-            await client.SetAsync("j2:key", "manager");
+            await client.SetAsync("manager:key", "manager");
         });
         Assert.NotSame(RedisBaseDataClient.Client, used);
-        Assert.Equal("manager", await ManagerRedisClient.ExecuteAsync(client => client.GetAsync("j2:key")));
+        Assert.Equal("manager", await ManagerRedisClient.ExecuteAsync(client => client.GetAsync("manager:key")));
     }
 
     [Fact]
@@ -177,17 +177,17 @@ public class RedisTests
     [Fact]
     public void RedisLock_SecondTakerFailsUntilDisposed()
     {
-        var first = RedisLock.Lock("j12:name", 1);
-        var ex = Assert.Throws<OBVOVANBaseException>(() => RedisLock.Lock("j12:name", 1));
+        var first = RedisLock.Lock("lock:name", 1);
+        var ex = Assert.Throws<OBVOVANBaseException>(() => RedisLock.Lock("lock:name", 1));
         Assert.Equal("操作失败，请稍后再重试", ex.Message);
         first.Dispose();
-        RedisLock.Lock("j12:name", 1).Dispose();
+        RedisLock.Lock("lock:name", 1).Dispose();
 
-        using (RedisLock.Lock("j12:order", new long[] { 1, 2, 2 }, 1))
+        using (RedisLock.Lock("lock:order", new long[] { 1, 2, 2 }, 1))
         {
-            Assert.Throws<OBVOVANBaseException>(() => RedisLock.Lock("j12:order", 2L, 1));
-            Assert.Throws<OBVOVANBaseException>(() => RedisLock.Lock("j12:order", new[] { "3", "1" }, 1));
-            RedisLock.Lock("j12:order", 3L, 1).Dispose();
+            Assert.Throws<OBVOVANBaseException>(() => RedisLock.Lock("lock:order", 2L, 1));
+            Assert.Throws<OBVOVANBaseException>(() => RedisLock.Lock("lock:order", new[] { "3", "1" }, 1));
+            RedisLock.Lock("lock:order", 3L, 1).Dispose();
         }
     }
 
