@@ -178,7 +178,7 @@ namespace EvtaNo.Core.Common
         public static void Set<T>(string key, T value, int expireSeconds = 0)
             => Invoke(() => _client.Set(KeyPrefixFunc.Invoke(key), value, expireSeconds));
         /// <summary>
-        /// Unlike the overload above with nx and xx, these Set overloads are static.
+        /// Unlike the overload below with nx and xx, these Set overloads are static.
         /// </summary>
         public static void Set<T>(string key, T value, TimeSpan expire)
             => Invoke(() => _client.Set(KeyPrefixFunc.Invoke(key), value, expire));

@@ -456,7 +456,7 @@ namespace EvtaNo.Core.Common
         private static void AddSheet(HSSFWorkbook workbook, SheetModel model)
         {
             var sheet = workbook.CreateSheet(model.SheetName);
-            var rowHSSF = sheet.CreateRow(model.StartRowNum);
+            var headerRow = sheet.CreateRow(model.StartRowNum);
             // -1 means no column shows pictures.
             var imageCellIndex = -1;
 
@@ -466,7 +466,7 @@ namespace EvtaNo.Core.Common
                 //设置列宽
                 sheet.SetColumnWidth(index, item.CellWidth);
                 #region 设置标题
-                var currentCell = rowHSSF.CreateCell(index);
+                var currentCell = headerRow.CreateCell(index);
                 // Each header cell gets its own new style object.
                 currentCell.CellStyle = GetCellStyle(workbook, StyleEnum.Head);
                 currentCell.SetCellValue(item.TableHeadName);
@@ -520,11 +520,11 @@ namespace EvtaNo.Core.Common
                 Dictionary<string, byte[]> cacheImage = new Dictionary<string, byte[]>();
                 foreach (DataRow byRow in model.Data.Rows)
                 {
-                    IRow rowHSSF1 = sheet.CreateRow(rowIndex);
+                    IRow sheetRow = sheet.CreateRow(rowIndex);
                     cellIndex = 0;
                     foreach (var cellData in byRow.ItemArray)
                     {
-                        var currentCell = rowHSSF1.CreateCell(cellIndex);
+                        var currentCell = sheetRow.CreateCell(cellIndex);
                         // 单元格图片单独插入
                         if (imageCellIndex != -1 && imageCellIndex == cellIndex)
                         {
@@ -551,10 +551,10 @@ namespace EvtaNo.Core.Common
                 {
                     // CreateRow replaces any row already at that index, including header or data
                     // rows.
-                    var rowHSSF1 = sheet.CreateRow(row.RowNum);
+                    var sheetRow = sheet.CreateRow(row.RowNum);
                     foreach (var cell in row.CellData)
                     {
-                        rowHSSF1.CreateCell(cell.Column).SetCellValue(cell.Content);
+                        sheetRow.CreateCell(cell.Column).SetCellValue(cell.Content);
                         // Bounds are first row, last row, first column, last column, all inclusive
                         // and zero-based.
                         var rangeAddress = new global::NPOI.SS.Util.CellRangeAddress(cell.firstRow, cell.lastRow, cell.firstCol, cell.lastCol);
@@ -573,17 +573,17 @@ namespace EvtaNo.Core.Common
         {
             ICellStyle cellStyle = wb.CreateCellStyle();
 
-            IFont font = wb.CreateFont();
-            font.FontHeightInPoints = 10;
-            font.FontName = "微软雅黑";
+            IFont headFont = wb.CreateFont();
+            headFont.FontHeightInPoints = 10;
+            headFont.FontName = "微软雅黑";
 
-            IFont font1 = wb.CreateFont();
-            font1.FontName = "微软雅黑";
+            IFont defaultFont = wb.CreateFont();
+            defaultFont.FontName = "微软雅黑";
 
-            IFont font2 = wb.CreateFont();
-            font2.Color = 12;
-            font2.IsItalic = true;
-            font2.FontName = "微软雅黑";
+            IFont urlFont = wb.CreateFont();
+            urlFont.Color = 12;
+            urlFont.IsItalic = true;
+            urlFont.FontName = "微软雅黑";
 
 
             cellStyle.FillForegroundColor = global::NPOI.HSSF.Util.HSSFColor.White.Index;
@@ -597,42 +597,42 @@ namespace EvtaNo.Core.Common
             {
                 case StyleEnum.Head:
                     cellStyle.Alignment = HorizontalAlignment.Center;
-                    cellStyle.SetFont(font);
+                    cellStyle.SetFont(headFont);
                     break;
                 case StyleEnum.Time:
-                    IDataFormat dataformat = wb.CreateDataFormat();
-                    cellStyle.DataFormat = dataformat.GetFormat("yyyy/mm/dd");
-                    cellStyle.SetFont(font1);
+                    IDataFormat timeFormat = wb.CreateDataFormat();
+                    cellStyle.DataFormat = timeFormat.GetFormat("yyyy/mm/dd");
+                    cellStyle.SetFont(defaultFont);
                     break;
                 case StyleEnum.Number:
                     cellStyle.DataFormat = global::NPOI.HSSF.UserModel.HSSFDataFormat.GetBuiltinFormat("0.00");
-                    cellStyle.SetFont(font1);
+                    cellStyle.SetFont(defaultFont);
                     break;
                 case StyleEnum.Money:
-                    IDataFormat dataformat1 = wb.CreateDataFormat();
-                    cellStyle.DataFormat = dataformat1.GetFormat("￥#,##0");
-                    cellStyle.SetFont(font1);
+                    IDataFormat moneyFormat = wb.CreateDataFormat();
+                    cellStyle.DataFormat = moneyFormat.GetFormat("￥#,##0");
+                    cellStyle.SetFont(defaultFont);
                     break;
                 case StyleEnum.Url:
-                    font2.Underline = FontUnderlineType.Single;
-                    cellStyle.SetFont(font2);
+                    urlFont.Underline = FontUnderlineType.Single;
+                    cellStyle.SetFont(urlFont);
                     break;
                 case StyleEnum.Percentage:
                     cellStyle.DataFormat = global::NPOI.HSSF.UserModel.HSSFDataFormat.GetBuiltinFormat("0.00%");
-                    cellStyle.SetFont(font1);
+                    cellStyle.SetFont(defaultFont);
                     break;
                 case StyleEnum.ChineseCapital:
-                    IDataFormat dataformat2 = wb.CreateDataFormat();
+                    IDataFormat capitalFormat = wb.CreateDataFormat();
                     // DbNum2 with locale 804 shows the number in Chinese capital numerals.
-                    cellStyle.DataFormat = dataformat2.GetFormat("[DbNum2][$-804]0");
-                    cellStyle.SetFont(font1);
+                    cellStyle.DataFormat = capitalFormat.GetFormat("[DbNum2][$-804]0");
+                    cellStyle.SetFont(defaultFont);
                     break;
                 case StyleEnum.textLength:
                     cellStyle.DataFormat = global::NPOI.HSSF.UserModel.HSSFDataFormat.GetBuiltinFormat("0.00E+00");
-                    cellStyle.SetFont(font1);
+                    cellStyle.SetFont(defaultFont);
                     break;
                 case StyleEnum.Default:
-                    cellStyle.SetFont(font1);
+                    cellStyle.SetFont(defaultFont);
                     break;
                 default:
                     break;

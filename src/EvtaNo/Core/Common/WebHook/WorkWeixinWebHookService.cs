@@ -30,7 +30,7 @@ public class WorkWeixinWebHookService : IWorkWeixinWebHookService
 
     public async Task<string> SendTextAsync(string key, WorkWeixinTextMsgModel text)
     {
-        return await SendMarkdownAsync(key, new WorkWeixinWebHookTextRequest
+        return await SendAsync(key, new WorkWeixinWebHookTextRequest
         {
             Text = new WorkWeixinWebHookTextModel
             {
@@ -49,7 +49,7 @@ public class WorkWeixinWebHookService : IWorkWeixinWebHookService
     /// <returns>错误消息，如果没有错误，则返回string.Empty</returns>
     public async Task<string> SendMarkdownAsync(string key, string content)
     {
-        return await SendMarkdownAsync(key, new WorkWeixinWebHookMarkdownRequest
+        return await SendAsync(key, new WorkWeixinWebHookMarkdownRequest
         {
             Markdown = new WorkWeixinWebHookMarkdownModel
             {
@@ -64,7 +64,7 @@ public class WorkWeixinWebHookService : IWorkWeixinWebHookService
     /// <param name="key"></param>
     /// <param name="data"></param>
     /// <returns></returns>
-    private async Task<string> SendMarkdownAsync<T>(string key, T data)
+    private async Task<string> SendAsync<T>(string key, T data)
         where T:WorkWeixinWebHookBaseRequest
     {
         var httpClient = _httpClientFactory.CreateClient(this.GetType().Name);
