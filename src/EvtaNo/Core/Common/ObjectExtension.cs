@@ -58,7 +58,7 @@ namespace EvtaNo.Core.Common
 
             foreach (var item in @this)
             {
-                var groupByKey = GetGrougByKey(item, groupByProperties);
+                var groupByKey = GetGroupByKey(item, groupByProperties);
                 if (!dic.ContainsKey(groupByKey))
                 {
                     dic.Add(groupByKey, item);
@@ -72,7 +72,7 @@ namespace EvtaNo.Core.Common
             return dic.Values.ToList();
         }
 
-        private static string GetGrougByKey<T>(T obj, List<PropertyInfo> groupByProperties)
+        private static string GetGroupByKey<T>(T obj, List<PropertyInfo> groupByProperties)
         {
             var sb = new StringBuilder();
             foreach (var property in groupByProperties)
